@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Storage;
+
+namespace DrunkLib.Core
+{
+    /// <summary>
+    /// Blocks on the Guide device selector for every save and load, so it must not be called from
+    /// the draw loop.
+    /// </summary>
+    public class StorageManager
+    {
+        /// <summary>
+        /// Serialized with XmlSerializer, so only public fields are written.
+        /// </summary>
+        [Serializable]
+        public struct PlayerData
+        {
+            public string name;
+            public Vector2 position;
+        }
+
+        private StorageDevice storageDevice;
+
+        private string _playerSerializedDataFileName;
+        private PlayerIndex _playerIndex;
+
+        public StorageManager()
+        {
+            _playerSerializedDataFileName = "storage_manager_playerdata";
+        }
+
+        #region Properties
+
+        private string playerSerializedDataFileName()
+        {
+            return _playerSerializedDataFileName;
+        }
+
+        private void playerSerializedDataFileName(string val)
+        {
+            _playerSerializedDataFileName = val;
+        }
+
+        private PlayerIndex playerIndex()
+        {
+            return _playerIndex;
+        }
+
+        private void playerIndex(PlayerIndex val)
+        {
+            _playerIndex = val;
+        }
+
+        #endregion
+
+
+        public void SaveData(string containerName, PlayerIndex playerIdx,
+                                     PlayerData playerData)
+        {
+            IAsyncResult result = Guide.BeginShowStorageDeviceSelector(playerIdx, null, null);
+            storageDevice = Guide.EndShowStorageDeviceSelector(result);
+
+            StorageContainer container = storageDevice.OpenContainer(containerName);
+
+            string filename = Path.Combine(container.Path,
+                  playerSerializedDataFileName() + ".sav");
+
+            // FileMode.Create truncates any existing save. If serialization throws, the stream and
+            // the container stay open.
+            FileStream stream = File.Open(filename, FileMode.Create);
+
+            XmlSerializer serializer = new XmlSerializer(typeof(PlayerData));
+            serializer.Serialize(stream, playerData);
+            stream.Close();
+            container.Dispose();
+        }
+
+        public PlayerData LoadData(string containerName,
+                                                PlayerIndex playerIdx, string fileName)
+        {
+            PlayerData playerData = new PlayerData();
+            /*Query the user to select a valid storage device */
+            IAsyncResult result =
+                   Guide.BeginShowStorageDeviceSelector(playerIdx, null, null);
+            storageDevice = Guide.EndShowStorageDeviceSelector(result);
+
+            StorageContainer container = storageDevice.OpenContainer(containerName);
+
+            // The caller supplies the file name here, while SaveData always uses the fixed name,
+            // so loading a save requires passing that same name.
+            string filename = Path.Combine(container.Path,
+                                      fileName + ".sav"); 
+            // check to see if the save file exists
+            if (!File.Exists(filename))
+                // if the file doesn't exist, just return an empty structure
+                return playerData;
+
+            // Open the file.
+            FileStream stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
+
+            // read from the saved file and convert the data into a new
+            // PlayerData structure to store the data
+            XmlSerializer serializer = new XmlSerializer(typeof(PlayerData));
+            playerData = (PlayerData)serializer.Deserialize(stream);
+            stream.Close();
+            container.Dispose();
+            return playerData;
+        }
+    }
+
+}
