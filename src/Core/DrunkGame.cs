@@ -49,6 +49,7 @@ namespace DrunkLib.Core
         float tGameElapsedTime;
         float fCurrentFps;
         static DrunkGame instance;
+        static volatile bool sessionThreadRunning;
         bool FPS;
         bool Console;
 
@@ -90,6 +91,8 @@ namespace DrunkLib.Core
             GamePlayersList = new Dictionary<int, DrunkGamePlayer>();
             LoadedCharacters = new Dictionary<string, Character2D>();
             LoadedLevels = new Dictionary<string, Level>();
+            Progress = new Dictionary<PlayerIndex, PlayerGameProgress>();
+            Container = new Dictionary<PlayerIndex, StorageContainer>();
 
             // Set some parameters in graphics device manager.
             mGraphicsDeviceMgr.PreferredBackBufferHeight = preferredScreenHeight;
@@ -283,7 +286,7 @@ namespace DrunkLib.Core
             this.SpriteBatch = new DrunkSpriteBatch(GraphicsDevice, rect);
             this.DrunkGameStateManager = new DrunkGameStateManager();
             this.LoggerClient = new RemoteLoggerClient();
-            this.SoundManager = new DrunkSoundManager(DrunkLib.Util.Localization.Lang.ContentSoundRootDirectory, DrunkLib.Util.Localization.Lang.ContentSoundXGSFilename, DrunkLib.Util.Localization.Lang.ContentSoundWaveBankFilename);
+            this.SoundManager = new DrunkSoundManager(DrunkLib.Util.Localization.Lang.ContentSoundRootDirectory + DrunkLib.Util.Localization.Lang.ContentSoundXGSFilename, DrunkLib.Util.Localization.Lang.ContentSoundRootDirectory + DrunkLib.Util.Localization.Lang.ContentSoundWaveBankFilename, DrunkLib.Util.Localization.Lang.ContentSoundRootDirectory + DrunkLib.Util.Localization.Lang.ContentSoundSoundBankFilename);
             // Player index -1 is outside the PlayerIndex range. DrunkGamePlayer creates per-player
             // input only for indices of 0 and above, so this handler is separate from those.
             this.InputHandler = new InputManager(this, (PlayerIndex)(-1), 5);           
@@ -311,10 +314,9 @@ namespace DrunkLib.Core
             SpriteBatch.LoadContent(ref mgr);
             base.LoadContent();
             this.XBoxNetSession = new Thread(new ThreadStart(XBoxNetSessionThread));
-            // This pins the calling game thread, not XBoxNetSession, to hardware thread 4; the
-            // network thread keeps its default affinity.
-            int[] processor = { 4 };
-            Thread.CurrentThread.SetProcessorAffinity(processor);
+            // A background thread, so it never keeps the process alive on its own.
+            XBoxNetSession.IsBackground = true;
+            sessionThreadRunning = true;
             // Below-normal priority keeps the busy session loop from starving the game thread.
             XBoxNetSession.Priority = ThreadPriority.BelowNormal;
             XBoxNetSession.Start();
@@ -329,9 +331,10 @@ namespace DrunkLib.Core
             SoundManager.CueDispose();            
             DrunkGameStateManager.UnloadContent();
             SpriteBatch.UnloadContent();
-            // Aborts the endless session loop; without it the thread keeps running after the
-            // content is unloaded.
-            XBoxNetSession.Abort();
+            // Ends the session loop; without it the thread keeps running after the content is
+            // unloaded.
+            sessionThreadRunning = false;
+            XBoxNetSession.Join();
             base.UnloadContent();
         }
         #endregion
@@ -362,15 +365,15 @@ namespace DrunkLib.Core
             GraphicsDevice.Clear(Color.Black);
             // BackToFront sorting means layer depth, not call order, decides overlap. The gamer
             // tag's depth of 0.2 and the debug text's depth of 0 rely on this.
-            SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+            SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             SpriteBatch.DrawHorizontalsStrips();
             if (ShowFPS || ShowConsole)
             {
                 // Calculate FPS and show it on the screen.
-                tGameElapsedTime += gameTime.ElapsedRealTime.Milliseconds;
+                tGameElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
                 if (tGameElapsedTime > 80)
                 {
-                    float seconds = (float)gameTime.ElapsedRealTime.TotalSeconds;
+                    float seconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
                     // Instantaneous rate from the last frame only. For example, a frame of 0.016 s
                     // shows 62.5 FPS.
                     fCurrentFps = 1.0f / seconds;
@@ -466,7 +469,12 @@ namespace DrunkLib.Core
             Thread loadRunner = new Thread(() =>
             {
                 if (Guide.IsVisible || Guide.IsTrialMode)
+                {
+                    asyncRes.Completed = true;
+                    asyncRes.Result = false;
+                    asyncRes.CompletedSynchronously = false;
                     return;
+                }
                 NetworkManagerResult NetworkManagerRes;
                 NetworkManagerResult StorageManagerRes;
                 if (!Container.ContainsKey(playerIdx))
@@ -510,7 +518,7 @@ namespace DrunkLib.Core
         /// </summary>
         private static void XBoxNetSessionThread()
         {
-            while (true)
+            while (sessionThreadRunning)
             {
                 NetworkManager.UpdateSession();
             }

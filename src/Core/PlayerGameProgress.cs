@@ -157,8 +157,8 @@ namespace DrunkLib.Core
         #endregion
         #region winloose
         /// <summary>
-        /// Returns false for an unknown character. Exp is added, and a level-up message is shown,
-        /// but level[name] is never updated here.
+        /// Returns false for an unknown character. Exp is added, and on a level-up the new level
+        /// is stored and a message is shown.
         /// </summary>
         private bool winloose(string name, int value)
         {
@@ -172,6 +172,7 @@ namespace DrunkLib.Core
                 int ret = getlevel((UInt64)(exp[name]));
                 if (ret > level[name])
                 {
+                    level[name] = ret;
                     DrunkHelper.MsgBox("Yeah @ level : " + ret, pindex);
                 }
                 return true;

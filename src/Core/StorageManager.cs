@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
+using DrunkLib.Core;
+using DrunkLib.Network;
 
-namespace DrunkLib.Core
+namespace DrunkLib.Store
 {
     /// <summary>
     /// Blocks on the Guide device selector for every save and load, so it must not be called from
@@ -31,6 +34,54 @@ namespace DrunkLib.Core
         public StorageManager()
         {
             _playerSerializedDataFileName = "storage_manager_playerdata";
+        }
+
+        /// <summary>
+        /// Name of the container that holds each player's progress.
+        /// </summary>
+        public const string ProgressContainerName = "DrunkGame";
+        public const string ProgressFileName = "progress.xml";
+
+        /// <summary>
+        /// Gets the player's storage container through the Guide's device selector and adds it to
+        /// the game's containers, which it hands back.
+        /// </summary>
+        public static NetworkManagerResult ShowSelector(PlayerIndex playerIdx, out Dictionary<PlayerIndex, StorageContainer> containers)
+        {
+            containers = DrunkGame.Instance.Container;
+            IAsyncResult result = Guide.BeginShowStorageDeviceSelector(playerIdx, null, null);
+            StorageDevice device = Guide.EndShowStorageDeviceSelector(result);
+            if (device == null)
+                return new NetworkManagerResult(false, NetworkManagerResult.NetworkManagerError.NoStorageDevice);
+            containers[playerIdx] = device.OpenContainer(ProgressContainerName);
+            return new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
+        }
+
+        /// <summary>
+        /// Writes the player's progress into the container, then closes it.
+        /// </summary>
+        public static NetworkManagerResult Save(PlayerIndex playerIdx, StorageContainer container)
+        {
+            PlayerGameProgress progress;
+            if (!DrunkGame.Instance.Progress.TryGetValue(playerIdx, out progress))
+                return new NetworkManagerResult(false, NetworkManagerResult.NetworkManagerError.NoProgress);
+            progress.SerializeXML(Path.Combine(container.Path, ProgressFileName));
+            container.Dispose();
+            return new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
+        }
+
+        /// <summary>
+        /// Reads the player's progress back from the container into the game's progress, then
+        /// closes it.
+        /// </summary>
+        public static NetworkManagerResult Load(PlayerIndex playerIdx, StorageContainer container)
+        {
+            string file = Path.Combine(container.Path, ProgressFileName);
+            if (!File.Exists(file))
+                return new NetworkManagerResult(false, NetworkManagerResult.NetworkManagerError.FileNotFound);
+            DrunkGame.Instance.Progress[playerIdx] = new PlayerGameProgress(playerIdx).DeserializeXML(file);
+            container.Dispose();
+            return new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
         }
 
         #region Properties

@@ -298,7 +298,7 @@ namespace DrunkLib.GameStates
                         // Remembered so CommitSwitch can unload it after the target is active.
                         m_PreSwitchState = gs;
                         gs.IsActive = false;
-                        if (gs.StateType == GameStateType.Level)
+                        if (gs.StateType == GameStateType.Game)
                         {
                             // Level states give up their characters and players, and every loaded
                             // level background stops drawing.
@@ -762,7 +762,7 @@ namespace DrunkLib.GameStates
             // The loading screen is drawn last, over everything, with alpha taken from the fade.
             if (isSwitchingState || GetActiveState().HoldLoadingScreen)
             {
-                m_LoadingScreen[m_CurrentCharName].DefaultColor = new Color(255, 255, 255, (byte)m_ScreenAlpha);
+                m_LoadingScreen[m_CurrentCharName].DefaultColor = new Color(255, 255, 255, (int)m_ScreenAlpha);
                 m_LoadingScreen[m_CurrentCharName].Draw(ref gameTime);
             }
         }

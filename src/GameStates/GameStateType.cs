@@ -1,18 +1,12 @@
 using Audio3D;
 using DrunkLib.Core;
 using DrunkLib.Network;
-using DrunkLib.Resources;
-using GameProject1.GameObjects.Pooling;
 using Menu;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using DrunkLib.Graphics2D;
-using GameProject1.GameObjects.Entities;
-using GameProject1.GameObjects.Parts;
-using DrunkLib.Debug;
-using DrunkLib.GameObjects;
 using DrunkLib.Util;
 
 namespace DrunkLib.GameStates

@@ -386,7 +386,7 @@ namespace DrunkLib.Graphics2D
 					fadeTexture,
 					fadeRect,
 					null,
-					new Color (0, 0, 0, (byte)transitionAlpha),
+					new Color (0, 0, 0, (int)transitionAlpha),
 					0f,
 					Vector2.Zero,
 					SpriteEffects.None,

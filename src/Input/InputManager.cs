@@ -181,7 +181,7 @@ namespace DrunkLib.Input
 			// every player per frame.
 			Update(ref gameTime);
 
-            var time = gameTime.TotalRealTime;
+            var time = gameTime.TotalGameTime;
             var dt = time - LastInputTime;
 
             // The sequence buffer is dropped after 500 ms of input silence. LastInputTime has only

@@ -141,7 +141,7 @@ namespace DrunkLib.Menu
         {
             foreach (MenuScreen menuScreen in this.ScreenList)
             {
-                menuScreen.SetMenuManager(this.MenuManager);
+                menuScreen.SetManager(this.MenuManager);
                 menuScreen.ParentMenu = this;
                 menuScreen.IsExiting = false;
 
@@ -191,7 +191,7 @@ namespace DrunkLib.Menu
         /// </summary>
         public void AddMenuScreen(MenuScreen screen)
         {
-            screen.SetMenuManager(this.MenuManager);
+            screen.SetManager(this.MenuManager);
             screen.IsExiting = false;
             if (this.content)
             {

@@ -1,7 +1,6 @@
 using DrunkLib.Network;
 using Microsoft.Xna.Framework.Input;
 using System;
-using DrunkLib.KeyboardAndPad;
 using DrunkLib.Graphics2D;
 using DrunkLib.Core;
 using DrunkLib.Menu;

@@ -58,7 +58,7 @@ namespace DrunkLib.Menu
 			menu = content.Load<DrunkMenu>(menuAssetName);
 			// The menu is linked to this manager before its content loads, so the screens can
 			// reach the manager while they load.
-			Menu.ml(this);
+			Menu.SetMenuManager(this);
 
 			Menu.LoadContent(ref content);
 		}

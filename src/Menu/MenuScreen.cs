@@ -358,6 +358,10 @@ namespace DrunkLib.Menu
         /// <param name="n_screenManager"></param>
         internal void SetManager(MenuManager n_screenManager) { screenManager = n_screenManager; }
         /// <summary>
+        /// Answer of an entry that is disabled in trial mode.
+        /// </summary>
+        public const string DisabledInTrialModeText = "This option is not available in the trial version.";
+        /// <summary>
         /// Holds a list of scripts to register
         /// </summary>
         private List<Script> scriptList;

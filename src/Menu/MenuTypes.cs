@@ -1,11 +1,9 @@
-using DrunkLib.KeyboardAndPad;
 using DrunkLib.Graphics2D;
 using DrunkLib.Core;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using DrunkLib.Debug;
 using System.Xml.XPath;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;

@@ -485,7 +485,7 @@ namespace DrunkLib.Network
             catch (NetworkException e)
             {
                 //go back to the menu
-                var ms = DrunkLib.Core.DrunkGame.Instance.DrunkGameStateManager.GetState(Shared.Constants.GameStateMenu) as global::Menu.MenuGameState;
+                var ms = DrunkLib.Core.DrunkGame.Instance.DrunkGameStateManager.GetState(ContentEnums.STARTMENU) as global::Menu.MenuGameState;
                 if (ms != null)
                     if (ms.MenuScreenManager.Menu.GetActiveScreen() != null)
                         ms.MenuScreenManager.Menu.GetActiveScreen().ClearEntriesList();

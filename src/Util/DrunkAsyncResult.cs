@@ -119,10 +119,7 @@ namespace DrunkLib.Util
             }
         }
 
-        public bool CompletedSynchronously
-        {
-            get { return false; }
-        }
+        public bool CompletedSynchronously { get; set; }
 
         public bool IsFailed
         {
@@ -133,6 +130,20 @@ namespace DrunkLib.Util
         {
             get { return completed; }
         }
+
+        /// <summary>
+        /// Set by the thread that does the work; read back as IsCompleted.
+        /// </summary>
+        public bool Completed
+        {
+            get { return completed; }
+            set { completed = value; }
+        }
+
+        /// <summary>
+        /// Whether the work succeeded.
+        /// </summary>
+        public bool Result { get; set; }
 
         #endregion
         #region IDisposable Members

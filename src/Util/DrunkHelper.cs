@@ -12,6 +12,9 @@ namespace DrunkLib.Util
 {
     public static class DrunkHelper
     {
+        public const string MENU_TEXTURE_PATH = "Textures/Menu/";
+        public const string MENU_ELEMENTS_PATH = "Textures/Menu/Elements/";
+
         #region metodi helper
 
         /// <summary>
