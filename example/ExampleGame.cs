@@ -20,9 +20,17 @@ namespace DrunkExample
         public const string CreditsState = "Credits";
         public const string PlayState = "Play";
 
-        public ExampleGame() : base(1280, 720)
+        /// <param name="debugOverlay">Shows the FPS counter and the console lines.</param>
+        public ExampleGame(bool debugOverlay = false) : base(1280, 720)
         {
+            ShowFPS = debugOverlay;
+            ShowConsole = debugOverlay;
+            Audio = new Audio3D.AudioHandler(this);
+            Components.Add(Audio);
         }
+
+        /// <summary>3D sound, with its own banks.</summary>
+        public readonly Audio3D.AudioHandler Audio;
 
         protected override void LoadContent()
         {
@@ -37,6 +45,8 @@ namespace DrunkExample
             GamePlayersList.Add(4, new ExamplePlayer((PlayerIndex)(-1)));
 
             LoadedCharacters.Add("Ninja", Content.Load<Character2D>(CharactersAssetPath + "Ninja"));
+            // A locked character: the character selection shows it black and refuses it.
+            LoadedCharacters.Add("Alien", Content.Load<Character2D>(CharactersAssetPath + "Alien"));
 
             GameTitleGameState title = new GameTitleGameState();
             title.StateName = TitleState;
@@ -49,6 +59,10 @@ namespace DrunkExample
             MenuGameState menu = new MenuGameState("Menus/StartMenu");
             menu.StateName = ContentEnums.STARTMENU;
             menu.StateBgMusic = "MenuMusic";
+            // The network character selection shows this console's and the other console's
+            // characters here (CharacterSelectorEntry.LinkedTo).
+            menu.AddGameObject(new BackgroundSprite { Name = "CharSel1Sprite", AssetPath = "Graphics2D/LoadingScreen/", Position = new Vector2(700, 200) }, true);
+            menu.AddGameObject(new BackgroundSprite { Name = "CharSel2Sprite", AssetPath = "Graphics2D/LoadingScreen/", Position = new Vector2(900, 200) }, true);
             DrunkGameStateManager.AddGameState(menu);
 
             SlideShowGameState slides = new SlideShowGameState();

@@ -354,8 +354,10 @@ namespace Microsoft.Xna.Framework.Net
                     raise.Add(() => { if (SessionEnded != null) SessionEnded(this, new NetworkSessionEndedEventArgs(NetworkSessionEndReason.HostEndedSession)); });
                 }
             }
+            // A handler may leave the session; a disposed session raises nothing more.
             foreach (Action a in raise)
-                a();
+                if (!IsDisposed)
+                    a();
         }
 
         /// <summary>Leaves the session; the host leaving ends it for everyone.</summary>

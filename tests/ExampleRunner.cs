@@ -23,9 +23,9 @@ namespace DrunkLib.Tests
         public readonly ExampleGame Game;
         public readonly VirtualGamePad Pad;
 
-        public ExampleRunner()
+        public ExampleRunner(bool debugOverlay = false)
         {
-            Game = new ExampleGame();
+            Game = new ExampleGame(debugOverlay);
             Game.RunOneFrame();
             Pad = VirtualGamePad.Attach();
             Frames(2);
@@ -36,18 +36,37 @@ namespace DrunkLib.Tests
             get { return Game.DrunkGameStateManager.GetActiveState().StateName; }
         }
 
+        GameTime time = new GameTime();
+
         /// <summary>
-        /// Runs frames. RunOneFrame leaves out the event loop that Run goes through each frame
-        /// (where the pad is connected and read), so that loop's step is run here first.
+        /// Runs frames of 1/60 s of game time each, whatever the machine's speed: the event loop's
+        /// step that Run goes through (where the pad is connected and read), then one Update and
+        /// one Draw.
         /// </summary>
         public void Frames(int count)
         {
-            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
-            MethodInfo events = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+            const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+            object platform = typeof(Game).GetField("Platform", hidden).GetValue(Game);
+            MethodInfo events = platform.GetType().GetMethod("SdlRunLoop", hidden);
+            MethodInfo update = typeof(Game).GetMethod("DoUpdate", hidden);
+            MethodInfo draw = typeof(Game).GetMethod("DoDraw", hidden);
             for (int i = 0; i < count; i++)
             {
                 events.Invoke(platform, null);
-                Game.RunOneFrame();
+                TimeSpan step = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+                time = new GameTime(time.TotalGameTime + step, step);
+                update.Invoke(Game, new object[] { time });
+                draw.Invoke(Game, new object[] { time });
+            }
+        }
+
+        /// <summary>Whether the game asked to exit (Game.Exit reaches the platform on the next frame).</summary>
+        public bool ExitRequested
+        {
+            get
+            {
+                object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+                return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
             }
         }
 
@@ -73,13 +92,18 @@ namespace DrunkLib.Tests
             RunUntil(() => Active == state && !Game.DrunkGameStateManager.isSwitchingState);
         }
 
+        /// <summary>The back buffer's colours, row by row.</summary>
+        public Color[] Capture()
+        {
+            Color[] data = new Color[Game.GraphicsDevice.PresentationParameters.BackBufferWidth * Game.GraphicsDevice.PresentationParameters.BackBufferHeight];
+            Game.GraphicsDevice.GetBackBufferData(data);
+            return data;
+        }
+
         /// <summary>The back buffer's colour at a pixel.</summary>
         public Color Pixel(int x, int y)
         {
-            GraphicsDevice device = Game.GraphicsDevice;
-            Color[] data = new Color[device.PresentationParameters.BackBufferWidth * device.PresentationParameters.BackBufferHeight];
-            device.GetBackBufferData(data);
-            return data[y * device.PresentationParameters.BackBufferWidth + x];
+            return Capture()[y * Game.GraphicsDevice.PresentationParameters.BackBufferWidth + x];
         }
 
         /// <summary>Writes the back buffer as a PNG file.</summary>
@@ -87,8 +111,7 @@ namespace DrunkLib.Tests
         {
             GraphicsDevice device = Game.GraphicsDevice;
             int w = device.PresentationParameters.BackBufferWidth, h = device.PresentationParameters.BackBufferHeight;
-            Color[] data = new Color[w * h];
-            device.GetBackBufferData(data);
+            Color[] data = Capture();
             using (Texture2D texture = new Texture2D(device, w, h))
             using (FileStream file = File.Create(path))
             {
@@ -100,6 +123,9 @@ namespace DrunkLib.Tests
         public void Dispose()
         {
             Pad.Dispose();
+            // Run ends with UnloadContent, which stops the game's network session thread;
+            // RunOneFrame never gets there.
+            typeof(Game).GetMethod("UnloadContent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, null);
             Game.Dispose();
         }
     }

@@ -1,28 +1,144 @@
 using DrunkExample;
+using DrunkLib.GameStates;
 using DrunkLib.Util;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace DrunkLib.Tests
 {
+    /// <summary>
+    /// Jobs 1, 2, 3 (trial), 8, 9 and 10, driven through the example with the pad.
+    /// </summary>
     [Collection("Game")]
     public class StartTests
     {
+        static bool IsGrey(Color c) { return c.R > 100 && c.R < 160 && c.G == c.R && c.B == c.R; }
+
+        /// <summary>From the main menu: moves down to the entry, then A.</summary>
+        static void Choose(ExampleRunner run, int entry)
+        {
+            run.SwitchTo(ContentEnums.STARTMENU);
+            run.Frames(2);
+            global::Menu.MenuGameState menu = (global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetActiveState();
+            for (int i = 0; i < 10 && menu.MenuScreenManager.Menu.GetActiveScreen().SelectedEntry != entry; i++)
+                run.Press(Buttons.DPadDown);
+            run.Press(Buttons.A);
+        }
+
         [Fact]
-        public void TitleStartGoesThroughTheLoadingScreenToTheMenu()
+        public void FirstStateIsDrawnInsideTheTitleSafeAreaWithTheOverlay()
+        {
+            using (ExampleRunner run = new ExampleRunner(true))
+            {
+                Assert.Equal(ExampleGame.TitleState, run.Active);
+                run.Game.Output.Push("console line");
+                run.Frames(2);
+                // At the default 0.9 scale on 1280x720 the title picture starts at (64, 36).
+                Assert.True(IsGrey(run.Pixel(66, 38)));
+                Assert.Equal(Color.Black, run.Pixel(62, 38));
+                Assert.Equal(Color.Black, run.Pixel(66, 34));
+                run.Screenshot("/tmp/overlay.png");
+                Color[] screen = run.Capture();
+                bool red = false, violet = false;
+                // The FPS text sits at the top centre, moved into the safe area like everything.
+                for (int y = 36; y < 60; y++)
+                    for (int x = 640; x < 760; x++)
+                        red |= screen[y * 1280 + x].R > 150 && screen[y * 1280 + x].G < 80;
+                // The console lines start at a twentieth of the screen, placed in the safe area.
+                for (int y = 70; y < 90; y++)
+                    for (int x = 122; x < 240; x++)
+                        violet |= screen[y * 1280 + x].B > 150 && screen[y * 1280 + x].G < 100;
+                Assert.True(red, "no FPS text");
+                Assert.True(violet, "no console text");
+            }
+        }
+
+        [Fact]
+        public void SwitchFadesThroughTheLoadingScreenAndRestoresTheVolumes()
         {
             using (ExampleRunner run = new ExampleRunner())
             {
-                Assert.Equal(ExampleGame.TitleState, run.Active);
-                run.Screenshot("/tmp/title.png");
+                // Trial: Start goes on at once.
+                Assert.True(Guide.IsTrialMode);
                 run.Press(Buttons.Start);
-                run.RunUntil(() => run.Game.DrunkGameStateManager.isSwitchingState);
-                run.Frames(30);
-                run.Screenshot("/tmp/loading.png");
+                Assert.True(run.Game.DrunkGameStateManager.isSwitchingState);
+                run.RunUntil(() => run.Game.SoundManager.BgVolume < 0.5f);
+                // The only unlocked character's loading screen covers the screen.
+                run.RunUntil(() => IsGrey(run.Pixel(640, 700)));
                 run.SwitchTo(ContentEnums.STARTMENU);
+                Assert.Equal(1f, run.Game.SoundManager.BgVolume);
+                Assert.Equal(1f, run.Game.SoundManager.SfxVolume);
+                Assert.False(run.Game.DrunkGameStateManager.GetState(ExampleGame.TitleState).IsActive);
+
+                // Leaving the menu plays its exit animations first.
+                Choose(run, 2);
+                Assert.True(((global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetState(ContentEnums.STARTMENU))
+                    .MenuScreenManager.Menu.AdditionalMenuElements["Fireworks"].IsUpdateEnabled);
+                run.SwitchTo(ExampleGame.CreditsState);
+            }
+        }
+
+        [Fact]
+        public void SlideShowSkipsSlidesWithAAndTheStateWithStart()
+        {
+            using (ExampleRunner run = new ExampleRunner())
+            {
+                run.Press(Buttons.Start);
+                Choose(run, 1);
+                run.SwitchTo(ExampleGame.SlideShowState);
+                DrunkGameState slides = run.Game.DrunkGameStateManager.GetActiveState();
+                // The first slide's sound plays once it has faded in.
+                run.RunUntil(() => run.Game.SoundManager.SfxCue != null && run.Game.SoundManager.SfxCue.Name == "SlideSound");
+                Assert.True(slides.GetBackgroundSprite("Slide1").IsDrawEnabled);
+                run.Press(Buttons.A);
+                run.RunUntil(() => slides.GetBackgroundSprite("Slide2").IsDrawEnabled);
+                Assert.False(slides.GetBackgroundSprite("Slide1").IsDrawEnabled);
                 run.Frames(5);
-                run.Screenshot("/tmp/menu.png");
+                run.Press(Buttons.Start);
+                run.SwitchTo(ContentEnums.STARTMENU);
+            }
+        }
+
+        [Fact]
+        public void SlideShowAndCreditsRunOnToTheirNextState()
+        {
+            using (ExampleRunner run = new ExampleRunner())
+            {
+                run.Press(Buttons.Start);
+                Choose(run, 1);
+                run.SwitchTo(ExampleGame.SlideShowState);
+                run.SwitchTo(ContentEnums.STARTMENU);
+
+                Choose(run, 2);
+                run.SwitchTo(ExampleGame.CreditsState);
+                run.Frames(10);
+                run.Screenshot("/tmp/credits.png");
+                // Holding A speeds the lines up; the menu follows the last line.
+                run.Pad.Press(Buttons.A);
+                run.SwitchTo(ContentEnums.STARTMENU);
+                run.Pad.Release(Buttons.A);
+            }
+        }
+
+        [Fact]
+        public void LeavingInTrialGoesToThePromoWhereXOpensTheMarketAndBExits()
+        {
+            using (ExampleRunner run = new ExampleRunner())
+            {
+                run.Press(Buttons.Start);
+                Choose(run, 3);
+                run.SwitchTo(LangResource.PromoState);
+                Assert.False(run.ExitRequested);
+                run.Pad.Press(Buttons.X);
+                run.RunUntil(() => Guide.IsVisible, 10);
+                run.Pad.Release(Buttons.X);
+                run.RunUntil(() => !Guide.IsVisible, 10);
+                Assert.True(Guide.IsTrialMode);
+                Assert.Equal(LangResource.PromoState, run.Active);
+                run.Press(Buttons.B);
+                Assert.True(run.ExitRequested);
             }
         }
     }

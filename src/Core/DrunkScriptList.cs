@@ -1174,7 +1174,8 @@ namespace DrunkLib.Core
 
             PlayerIndex idx = e.PlayerIndex;
 
-            DrunkGame.Instance.InputHandler.Vibrate(rumLeft, rumRight, secs, idx);
+            // Vibrate takes its duration in milliseconds.
+            DrunkGame.Instance.InputHandler.Vibrate(rumLeft, rumRight, secs * 1000, idx);
         }
 
         /// <summary>
@@ -1256,12 +1257,11 @@ namespace DrunkLib.Core
                 return;
 
 
-            // In a session, the lobby ready flags of every gamer must also be set. Only the
-            // selectors are checked before this, though, so the result is used only from here on.
-            if(NetworkManager.NetSession != null)
-                bControllersMatching &= NetworkManager.NetSession.IsEveryoneReady;
+            // In a session, the lobby ready flags of every gamer must also be set.
+            if(NetworkManager.NetSession != null && !NetworkManager.NetSession.IsEveryoneReady)
+                return;
 
-            List<string> argList = GetScriptArguments(sender, ScriptActions.CHGGAMESTATE);
+            List<string> argList = GetScriptArguments(sender, "SwitchGameStateWhenBothCharsIsSelected");
 
             string gamestate_name = argList[0];
             string upd_vars = argList[1];

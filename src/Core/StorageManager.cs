@@ -64,7 +64,10 @@ namespace DrunkLib.Store
         {
             PlayerGameProgress progress;
             if (!DrunkGame.Instance.Progress.TryGetValue(playerIdx, out progress))
+            {
+                container.Dispose();
                 return new NetworkManagerResult(false, NetworkManagerResult.NetworkManagerError.NoProgress);
+            }
             progress.SerializeXML(Path.Combine(container.Path, ProgressFileName));
             container.Dispose();
             return new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
@@ -78,7 +81,10 @@ namespace DrunkLib.Store
         {
             string file = Path.Combine(container.Path, ProgressFileName);
             if (!File.Exists(file))
+            {
+                container.Dispose();
                 return new NetworkManagerResult(false, NetworkManagerResult.NetworkManagerError.FileNotFound);
+            }
             DrunkGame.Instance.Progress[playerIdx] = new PlayerGameProgress(playerIdx).DeserializeXML(file);
             container.Dispose();
             return new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);

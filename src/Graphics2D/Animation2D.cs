@@ -389,6 +389,8 @@ namespace DrunkLib.Graphics2D
                 LayerDepth = Parent2DObject.LayerDepth;
                 Effects = Parent2DObject.Effects;
                 Scale = Parent2DObject.Scale;
+                // Update resets Scale to the pulsation base each tick, so the base follows too.
+                mOriginPosition = Scale;
                 Rotation = Parent2DObject.Rotation;
                 DefaultColor = Parent2DObject.DefaultColor;
                 // An attached animation is removed from the active state's object list, so it is
@@ -405,8 +407,9 @@ namespace DrunkLib.Graphics2D
             }
 
             // A zero position means "not placed", so screen alignment and Offset apply; any other
-            // position is kept as given.
-            if (Position == Vector2.Zero)
+            // position is kept as given. A copy made before its texture is loaded (Character2D's
+            // copy constructor) is aligned by the UpdateParams that LoadContent runs.
+            if (Position == Vector2.Zero && FramesList != null)
             {
                 //Align object and assign MemberVariables inside the loop
                 float alignX = 0;

@@ -5,11 +5,12 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using DrunkLib.Core;
+using DrunkLib.Input;
 
 namespace DrunkLib.Menu
 {
     /// <summary>
-    /// The OnCheckedChanged backing field is never raised in this class.
+    /// A check box entry: A on it, while it is selected, raises OnCheckedChanged.
     /// </summary>
     public sealed class CheckBoxEntry : MenuEntry
     {
@@ -18,9 +19,6 @@ namespace DrunkLib.Menu
         }
 
         #region Methods, Event Raising
-        /// <summary>
-        /// Handlers attach here, but nothing in this class invokes them.
-        /// </summary>
         EventHandler onCheckedChanged = null;
 
         /// <summary>
@@ -30,6 +28,24 @@ namespace DrunkLib.Menu
         {
             add { onCheckedChanged += value; }
             remove { onCheckedChanged -= value; }
+        }
+
+        public override void RegisterEvents()
+        {
+            base.RegisterEvents();
+            DrunkGame.Instance.InputHandler.OnButtonClicked += OnButtonClicked;
+        }
+
+        public override void UnregisterEvents()
+        {
+            base.UnregisterEvents();
+            DrunkGame.Instance.InputHandler.OnButtonClicked -= OnButtonClicked;
+        }
+
+        void OnButtonClicked(object sender, ButtonEventArgs e)
+        {
+            if (IsSelected && onCheckedChanged != null && e.ButtonsList.Contains(Buttons.A))
+                onCheckedChanged(this, e);
         }
         #endregion
     }

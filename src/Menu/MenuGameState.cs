@@ -109,13 +109,13 @@ namespace Menu
                         if (cs1 != null)
                         {
                             cs1.Selected = false;
-                            // Refreshes the "character_to_show" sprite after deselection.
-                            cs1.UpdateLinkedObject("character_to_show");
+                            // Refreshes the linked sprite of this state after deselection.
+                            cs1.UpdateLinkedObject(StateName);
                         }
                         if (cs2 != null)
                         {
                             cs2.Selected = false;
-                            cs2.UpdateLinkedObject("character_to_show");
+                            cs2.UpdateLinkedObject(StateName);
                         }
                         // reset
                         cs1 = cs2 = null;

@@ -763,6 +763,8 @@ namespace DrunkLib.Menu
             if (this.isEventsRegistered) return;
             foreach (Script s in this.ScriptList)
             {
+                // The pads' "Screen" script (PadSelectionEntry) carries data and names no event.
+                if (GetType().GetEvent(s.EventName) == null) continue;
                 //Call register event
                 DrunkGame.Instance.RegisterEvent(this, DrunkScriptList.Instance, s.EventName, s.Action);
             }
@@ -785,6 +787,8 @@ namespace DrunkLib.Menu
             if (!this.isEventsRegistered) return;
             foreach (Script s in this.ScriptList)
             {
+                // The pads' "Screen" script (PadSelectionEntry) carries data and names no event.
+                if (GetType().GetEvent(s.EventName) == null) continue;
                 //Call unregister event
                 DrunkGame.Instance.UnregisterEvent(this, DrunkScriptList.Instance, s.EventName, s.Action);
             }
