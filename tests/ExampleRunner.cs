@@ -60,14 +60,10 @@ namespace DrunkLib.Tests
             }
         }
 
-        /// <summary>Whether the game asked to exit (Game.Exit reaches the platform on the next frame).</summary>
+        /// <summary>Whether the game asked to exit (Game.Exit).</summary>
         public bool ExitRequested
         {
-            get
-            {
-                object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
-                return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
-            }
+            get { return (bool)typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game); }
         }
 
         /// <summary>Presses and releases the buttons, a few frames each.</summary>

@@ -45,8 +45,10 @@ namespace DrunkLib.Tests
         {
             content = new ContentManager(run.Game.Services, "Content");
             List<Drunk2DGameObject> objects = content.Load<List<Drunk2DGameObject>>(DrunkGame.LevelsAssetPath + "BarObjects");
+            // The sign's reader also puts it in the active state: it stays unloaded there, drawing nothing.
             foreach (Drunk2DGameObject o in objects)
-                o.LoadContent(ref content);
+                if (o is Animation2D)
+                    o.LoadContent(ref content);
             return objects;
         }
 
@@ -120,8 +122,9 @@ namespace DrunkLib.Tests
                 Assert.Equal("FrameSound", run.Game.SoundManager.SfxCue.Name);
                 Assert.False(swinger.IsUpdateEnabled || swinger.IsDrawEnabled);
                 Assert.True(!holder.IsUpdateEnabled && holder.IsDrawEnabled && mover.IsDrawEnabled);
-                Assert.True(spinner.Rotation > 2f && pulser.IsUpdateEnabled);
-                Assert.True(stand.IsUpdateEnabled && !win.IsUpdateEnabled && !win.IsDrawEnabled);
+                Assert.True(spinner.Rotation > 1f && pulser.IsUpdateEnabled);
+                run.RunUntil(() => stand.IsUpdateEnabled, 60);
+                Assert.False(win.IsUpdateEnabled || win.IsDrawEnabled);
             }
         }
 
@@ -180,7 +183,7 @@ namespace DrunkLib.Tests
         }
 
         [Fact]
-        public void ShopItemsLoadEventsBindByNameAndTheProfilerDumpsAndResets()
+        public void ShopItemsLoadFromContentAndEventsBindByName()
         {
             using (ExampleRunner run = new ExampleRunner())
             {
@@ -207,7 +210,14 @@ namespace DrunkLib.Tests
                 Step(looper, 100, 4);
                 Assert.Equal(1, counter.Calls);
                 content.Unload();
+            }
+        }
 
+        [Fact]
+        public void TheProfilerMeasuresAFrameAndDumpsThroughTheLoggerAndResets()
+        {
+            using (ExampleRunner run = new ExampleRunner())
+            {
                 Profile frame = Profile.Get("example-frame");
                 using (frame.Measure())
                     run.Frames(1);

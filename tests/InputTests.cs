@@ -86,8 +86,6 @@ namespace DrunkLib.Tests
                 run.Press(Buttons.Y);
                 run.Press(Buttons.LeftShoulder);
                 run.Press(Buttons.RightShoulder);
-                var buf = (List<Buttons>)typeof(InputManager).GetField("buffer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(input);
-                System.IO.File.WriteAllText("/tmp/scratch/buf.txt", string.Join(",", buf) + " active " + run.Active);
                 Assert.True(input.Matches(combo));
                 Assert.False(input.Matches(combo));
                 // A pause longer than the buffer's time-out drops what came before it.

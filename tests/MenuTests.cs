@@ -335,6 +335,7 @@ namespace DrunkLib.Tests
                 Assert.False(run.Game.DrunkGameStateManager.OSDGameState.IsActive);
                 run.Frames(2);
                 run.Screenshot("/tmp/menu-osd-closed.png");
+                Assert.Equal(Color.Black, run.Pixel(80, 45));
             }
         }
 

@@ -91,7 +91,6 @@ namespace DrunkLib.Tests
                 Assert.Equal("NETWORK", Screen(run));
                 Choose(run, "HostSystemLink");
                 run.RunUntil(() => Screen(run) == ContentEnums.SYSLINKCHARSEL);
-                run.Screenshot("/tmp/net_host.png");
 
                 NetworkSessionProperties props = new NetworkSessionProperties();
                 props[0] = (int)GameMode.Classic;
@@ -105,8 +104,6 @@ namespace DrunkLib.Tests
                 Send(remote, "SSL0", "0");
                 CharacterSelectorEntry other = Selector(run, "OtherConsole");
                 run.RunUntil(() => other.CharacterName == "Ninja" && other.Selected);
-                run.Frames(3);
-                run.Screenshot("/tmp/net_join.png");
 
                 // This console picks Ninja: the choice reaches the other console; it is not ready
                 // yet, so the example stays in the menu.
@@ -115,6 +112,13 @@ namespace DrunkLib.Tests
                 Assert.Equal("SSL2,Ninja;SSL0,0;", Received(remote));
                 Assert.True(Selector(run, "ArrowSel").Selected);
                 Assert.Equal(ContentEnums.STARTMENU, run.Active);
+
+                // Either side moving off its choice drops its selection on the other side too.
+                Send(remote, "SSL1", "0");
+                run.RunUntil(() => !other.Selected);
+                run.Press(Buttons.DPadDown);
+                Assert.Equal("SSL1,0;", Received(remote));
+                Assert.False(NetworkManager.NetSession.LocalGamers[0].IsReady);
 
                 // The other console leaves: this one goes back and its session ends.
                 remote.Dispose();
@@ -137,8 +141,6 @@ namespace DrunkLib.Tests
                 Choose(run, "FindSystemLink");
                 string entry = ContentEnums.NETSESSIONENTRYITEM + RemoteGamer.Gamertag;
                 run.RunUntil(() => Menu(run).GetActiveScreen().MenuEntries.Any(e => e.Text == entry));
-                run.Frames(2);
-                run.Screenshot("/tmp/net_found.png");
                 Choose(run, entry);
                 run.RunUntil(() => Screen(run) == JoinScreen);
 

@@ -66,7 +66,7 @@ namespace DrunkLib.Tests
                 Assert.True(run.Game.DrunkGameStateManager.isSwitchingState);
                 run.RunUntil(() => run.Game.SoundManager.BgVolume < 0.5f);
                 // The only unlocked character's loading screen covers the screen.
-                run.RunUntil(() => IsGrey(run.Pixel(640, 700)));
+                run.RunUntil(() => IsGrey(run.Pixel(640, 500)));
                 run.SwitchTo(ContentEnums.STARTMENU);
                 Assert.Equal(1f, run.Game.SoundManager.BgVolume);
                 Assert.Equal(1f, run.Game.SoundManager.SfxVolume);
