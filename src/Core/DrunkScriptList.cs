@@ -1261,7 +1261,7 @@ namespace DrunkLib.Core
             if(NetworkManager.NetSession != null && !NetworkManager.NetSession.IsEveryoneReady)
                 return;
 
-            List<string> argList = GetScriptArguments(sender, "SwitchGameStateWhenBothCharsIsSelected");
+            List<string> argList = GetScriptArguments(sender, nameof(SwitchGameStateWhenBothCharsIsSelected));
 
             string gamestate_name = argList[0];
             string upd_vars = argList[1];

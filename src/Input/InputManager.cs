@@ -155,13 +155,18 @@ namespace DrunkLib.Input
             GamePadStateTwo = GamePad.GetState(PlayerIndex.Two);
             GamePadStateThree = GamePad.GetState(PlayerIndex.Three);
             GamePadStateFour = GamePad.GetState(PlayerIndex.Four);
+            KeyboardState = Keyboard.GetState();
+
+			// This advances the rumble timers, once a frame.
+			Update(ref gameTime);
 
 			// PlayerIndex has no member at -1, so this branch only runs when the index was set to
 			// -1 by a cast. In that case every player is processed each frame; otherwise only the
 			// configured one is.
 			if (Convert.ToInt32(PlayerIndex) == -1)
 			{
-				foreach (var playerIndex in DrunkGame.Instance.GetEnumValues<PlayerIndex>())
+				// MonoGame's PlayerIndex goes on to Eight; the four pads read here are XNA's.
+				foreach (var playerIndex in DrunkGame.Instance.GetEnumValues<PlayerIndex>().Where(p => p <= PlayerIndex.Four))
 				{
 					Update(ref gameTime, playerIndex);
 				}
@@ -176,17 +181,10 @@ namespace DrunkLib.Input
 
 		private void Update(ref GameTime gameTime, PlayerIndex playerIndex)
 		{
-			// This advances the rumble timers. When the -1 branch loops over all players, it runs
-			// once per player, so each vibration's elapsed time grows by a full frame once for
-			// every player per frame.
-			Update(ref gameTime);
-
             var time = gameTime.TotalGameTime;
             var dt = time - LastInputTime;
 
-            // The sequence buffer is dropped after 500 ms of input silence. LastInputTime has only
-            // a private setter and nothing in this class assigns it, so it keeps its default of
-            // zero.
+            // The sequence buffer is dropped after 500 ms without a click.
             if (dt > BufferTimeOut)
             {
                 buffer.Clear();
@@ -238,6 +236,8 @@ namespace DrunkLib.Input
 				if (lastGamePadState.IsButtonDown(button) && gamePadState.IsButtonUp(button) && pad[button] <= 400) //Button clicked
 				{
 					buttonEventArgs.AddButton(button);
+					buffer.Add(button);
+					LastInputTime = time;
 					pad[button] = 0;
 				}
 				if (gamePadState.IsButtonUp(button))
