@@ -3,6 +3,7 @@
 // game controller and reads it through SDL's game controller API, as it reads a real pad.
 // Attach only after the Game has been constructed (SDL is initialised there); call from the game thread.
 // A change is seen by GamePad.GetState from the next frame on (SDL applies it when MonoGame pumps events).
+// Its rumble motors keep what the game last asked of them (Vibration).
 using System;
 using System.Runtime.InteropServices;
 
@@ -14,7 +15,7 @@ namespace Microsoft.Xna.Framework.Input
         [DllImport(Sdl)] static extern uint SDL_WasInit(uint flags);
         [DllImport(Sdl)] static extern int SDL_SetHint(string name, string value);
         [DllImport(Sdl)] static extern IntPtr SDL_GetError();
-        [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
+        [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtualEx(ref VirtualJoystickDesc desc);
         [DllImport(Sdl)] static extern int SDL_JoystickDetachVirtual(int deviceIndex);
         [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport(Sdl)] static extern void SDL_JoystickClose(IntPtr joystick);
@@ -37,9 +38,27 @@ namespace Microsoft.Xna.Framework.Input
             | Buttons.DPadUp | Buttons.DPadDown | Buttons.DPadLeft | Buttons.DPadRight
             | Buttons.LeftTrigger | Buttons.RightTrigger;
 
-        IntPtr joystick;
+        [StructLayout(LayoutKind.Sequential)]
+        struct VirtualJoystickDesc
+        {
+            public ushort Version, Type, Axes, Buttons, Hats, Vendor, Product, Padding;
+            public uint ButtonMask, AxisMask;
+            public IntPtr Name, UserData, Update, SetPlayerIndex, Rumble, RumbleTriggers, SetLed, SendEffect;
+        }
 
-        VirtualGamePad(IntPtr joystick) { this.joystick = joystick; }
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        delegate int RumbleCallback(IntPtr userData, ushort low, ushort high);
+
+        IntPtr joystick;
+        readonly RumbleCallback rumble;
+
+        VirtualGamePad()
+        {
+            rumble = (userData, low, high) => { Vibration = new Vector2(low / 65535f, high / 65535f); return 0; };
+        }
+
+        /// <summary>What the game last asked of the two motors (GamePad.SetVibration), 0..1 each.</summary>
+        public Vector2 Vibration { get; private set; }
 
         /// <summary>Plugs in one more pad; MonoGame gives it the first free PlayerIndex (One, then Two, ...)
         /// when it processes SDL's device-added event, i.e. on the next frame.</summary>
@@ -49,15 +68,17 @@ namespace Microsoft.Xna.Framework.Input
                 throw new InvalidOperationException("SDL is not initialised: construct the Game before attaching a virtual game pad.");
             // SDL drops presses while the game window lacks focus unless this is set (MonoGame does not set it).
             SDL_SetHint("SDL_JOYSTICK_ALLOW_BACKGROUND_EVENTS", "1");
-            int index = SDL_JoystickAttachVirtual(1 /*SDL_JOYSTICK_TYPE_GAMECONTROLLER*/, 6, 15, 0);
-            if (index < 0) throw new InvalidOperationException("SDL_JoystickAttachVirtual: " + Error());
-            IntPtr joy = SDL_JoystickOpen(index);
-            if (joy == IntPtr.Zero)
+            var pad = new VirtualGamePad();
+            // A game controller with 6 axes, 15 buttons and rumble motors.
+            var desc = new VirtualJoystickDesc { Version = 1, Type = 1, Axes = 6, Buttons = 15, Rumble = Marshal.GetFunctionPointerForDelegate(pad.rumble) };
+            int index = SDL_JoystickAttachVirtualEx(ref desc);
+            if (index < 0) throw new InvalidOperationException("SDL_JoystickAttachVirtualEx: " + Error());
+            pad.joystick = SDL_JoystickOpen(index);
+            if (pad.joystick == IntPtr.Zero)
             {
                 SDL_JoystickDetachVirtual(index);
                 throw new InvalidOperationException("SDL_JoystickOpen: " + Error());
             }
-            var pad = new VirtualGamePad(joy);
             pad.SetTriggers(0f, 0f); // trigger axes span -32768..32767: start them at -32768, released
             return pad;
         }

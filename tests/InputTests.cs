@@ -98,91 +98,35 @@ namespace DrunkLib.Tests
             }
         }
 
-        /// <summary>
-        /// A second virtual pad that, unlike VirtualGamePad, has rumble motors: SDL's virtual
-        /// joystick with a Rumble callback, which records what the game asks of the motors.
-        /// </summary>
-        sealed class RumblePad : IDisposable
-        {
-            [StructLayout(LayoutKind.Sequential)]
-            struct Desc
-            {
-                public ushort Version, Type, Axes, Buttons, Hats, Vendor, Product, Padding;
-                public uint ButtonMask, AxisMask;
-                public IntPtr Name, UserData, Update, SetPlayerIndex, Rumble, RumbleTriggers, SetLed, SendEffect;
-            }
-
-            [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-            delegate int RumbleCallback(IntPtr userData, ushort low, ushort high);
-
-            [DllImport(Sdl)] static extern int SDL_JoystickAttachVirtualEx(ref Desc desc);
-            [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int index);
-            [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
-            [DllImport(Sdl)] static extern int SDL_JoystickInstanceID(IntPtr joystick);
-            [DllImport(Sdl)] static extern void SDL_JoystickClose(IntPtr joystick);
-            [DllImport(Sdl)] static extern int SDL_NumJoysticks();
-            [DllImport(Sdl)] static extern int SDL_JoystickGetDeviceInstanceID(int index);
-            [DllImport(Sdl)] static extern int SDL_JoystickDetachVirtual(int index);
-
-            readonly RumbleCallback callback;
-            readonly IntPtr joystick;
-            public readonly List<Tuple<ushort, ushort, TimeSpan>> Motors = new List<Tuple<ushort, ushort, TimeSpan>>();
-
-            public RumblePad(Func<TimeSpan> clock)
-            {
-                callback = (u, low, high) => { Motors.Add(Tuple.Create(low, high, clock())); return 0; };
-                Desc desc = new Desc { Version = 1, Type = 1, Axes = 4, Buttons = 15, Rumble = Marshal.GetFunctionPointerForDelegate(callback) };
-                int index = SDL_JoystickAttachVirtualEx(ref desc);
-                Assert.True(index >= 0);
-                joystick = SDL_JoystickOpen(index);
-            }
-
-            public void A(bool down) { SDL_JoystickSetVirtualButton(joystick, 0, (byte)(down ? 1 : 0)); }
-
-            public void Dispose()
-            {
-                int id = SDL_JoystickInstanceID(joystick);
-                SDL_JoystickClose(joystick);
-                for (int i = 0, n = SDL_NumJoysticks(); i < n; i++)
-                    if (SDL_JoystickGetDeviceInstanceID(i) == id) { SDL_JoystickDetachVirtual(i); break; }
-            }
-        }
-
-        /// <summary>Keeps the game's clock, for the times the rumble pad records.</summary>
-        sealed class Clock : GameComponent
-        {
-            public TimeSpan Now;
-            public Clock(Game game) : base(game) { }
-            public override void Update(GameTime gameTime) { Now = gameTime.TotalGameTime; }
-        }
-
         [Fact]
         public void RumblePadScriptVibratesThePadForItsSecondsThenStopsIt()
         {
             using (ExampleRunner run = new ExampleRunner())
             {
-                Clock clock = new Clock(run.Game);
-                run.Game.Components.Add(clock);
-                using (RumblePad pad = new RumblePad(() => clock.Now))
-                {
-                    MenuTests.OpenStartMenu(run);
-                    DrunkMenu menu = ((global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetState(Util.ContentEnums.STARTMENU)).MenuScreenManager.Menu;
-                    MenuTests.Go(run, menu, "More");
-                    run.Press(Buttons.A);
-                    MenuTests.Go(run, menu, "Rumble");
+                MenuTests.OpenStartMenu(run);
+                DrunkMenu menu = ((global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetState(Util.ContentEnums.STARTMENU)).MenuScreenManager.Menu;
+                MenuTests.Go(run, menu, "More");
+                run.Press(Buttons.A);
+                MenuTests.Go(run, menu, "Rumble");
 
-                    // A on the rumble pad: the script's "0.3|1|0.5|" is 0.3 seconds, left 1, right 0.5.
-                    pad.A(true);
-                    run.Frames(2);
-                    pad.A(false);
-                    run.RunUntil(() => pad.Motors.Count == 2, 60);
-                    Assert.Equal(ushort.MaxValue, pad.Motors[0].Item1);
-                    Assert.Equal(ushort.MaxValue / 2, pad.Motors[0].Item2);
-                    Assert.Equal(0, pad.Motors[1].Item1 + pad.Motors[1].Item2);
-                    double ms = (pad.Motors[1].Item3 - pad.Motors[0].Item3).TotalMilliseconds;
-                    Assert.InRange(ms, 280, 360);
-                }
+                // The script's "0.3|1|0.5|" is 0.3 seconds, left motor 1, right 0.5.
+                run.Pad.Press(Buttons.A);
+                run.Frames(2);
+                run.Pad.Release(Buttons.A);
+                run.RunUntil(() => run.Pad.Vibration != Vector2.Zero, 10);
+                Assert.Equal(new Vector2(1f, 0.5f), run.Pad.Vibration, new VectorComparer());
+                int frames = 0;
+                for (; frames < 60 && run.Pad.Vibration != Vector2.Zero; frames++)
+                    run.Frames(1);
+                // 300 ms of 1/60 s frames.
+                Assert.InRange(frames, 17, 20);
             }
+        }
+
+        sealed class VectorComparer : IEqualityComparer<Vector2>
+        {
+            public bool Equals(Vector2 a, Vector2 b) { return Vector2.Distance(a, b) < 0.001f; }
+            public int GetHashCode(Vector2 v) { return 0; }
         }
     }
 }
