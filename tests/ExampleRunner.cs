@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using DrunkExample;
+using DrunkLib.Menu;
+using DrunkLib.Util;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -66,12 +68,19 @@ namespace DrunkLib.Tests
             get { return (bool)typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game); }
         }
 
-        /// <summary>Presses and releases the buttons, a few frames each.</summary>
-        public void Press(Buttons buttons)
+        /// <summary>The start menu state's menu.</summary>
+        public DrunkMenu StartMenu
         {
-            Pad.Press(buttons);
+            get { return ((global::Menu.MenuGameState)Game.DrunkGameStateManager.GetState(ContentEnums.STARTMENU)).MenuScreenManager.Menu; }
+        }
+
+        /// <summary>Presses and releases the buttons on the pad (pad one's by default), a few frames each.</summary>
+        public void Press(Buttons buttons, VirtualGamePad pad = null)
+        {
+            pad = pad ?? Pad;
+            pad.Press(buttons);
             Frames(2);
-            Pad.Release(buttons);
+            pad.Release(buttons);
             Frames(2);
         }
 

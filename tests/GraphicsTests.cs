@@ -32,9 +32,7 @@ namespace DrunkLib.Tests
         internal static PlayGameState EnterPlay(ExampleRunner run)
         {
             ToMenu(run);
-            global::Menu.MenuGameState menu = (global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetActiveState();
-            for (int i = 0; i < 10 && menu.MenuScreenManager.Menu.GetActiveScreen().SelectedEntry != 0; i++)
-                run.Press(Buttons.DPadDown);
+            MenuTests.Go(run, run.StartMenu, "Play");
             run.Press(Buttons.A);
             run.SwitchTo(ExampleGame.PlayState);
             return (PlayGameState)run.Game.DrunkGameStateManager.GetActiveState();

@@ -104,7 +104,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 MenuTests.OpenStartMenu(run);
-                DrunkMenu menu = ((global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetState(Util.ContentEnums.STARTMENU)).MenuScreenManager.Menu;
+                DrunkMenu menu = run.StartMenu;
                 MenuTests.Go(run, menu, "More");
                 run.Press(Buttons.A);
                 MenuTests.Go(run, menu, "Rumble");

@@ -16,11 +16,6 @@ namespace DrunkLib.Tests
     [Collection("Game")]
     public class MenuTests
     {
-        static DrunkMenu StartMenu(ExampleRunner run)
-        {
-            return ((global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetState(ContentEnums.STARTMENU)).MenuScreenManager.Menu;
-        }
-
         static DrunkMenu Osd(ExampleRunner run)
         {
             return run.Game.DrunkGameStateManager.OSDGameState.MenuScreenManager.Menu;
@@ -60,13 +55,6 @@ namespace DrunkLib.Tests
             run.Frames(2);
         }
 
-        static void Press(ExampleRunner run, VirtualGamePad pad, Buttons buttons)
-        {
-            pad.Press(buttons);
-            run.Frames(2);
-            pad.Release(buttons);
-            run.Frames(2);
-        }
 
         [Fact]
         public void MainMenuButtonsRunTheirScriptsBGoesBackAndTrialEntriesAnswerWithTheGuide()
@@ -74,7 +62,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 Assert.Equal("MAIN", menu.GetActiveScreen().MenuTitle);
 
                 // ChangeVisibilityToEntriesGroup, with its two groups "more|less|".
@@ -127,7 +115,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 MenuScreen main = menu.GetActiveScreen();
                 run.Press(Buttons.DPadUp);
                 Assert.Equal(main.MenuEntries.Count - 1, main.SelectedEntry);
@@ -151,7 +139,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 Go(run, menu, "Options");
                 run.Press(Buttons.A);
                 // The label on top is passed by.
@@ -197,7 +185,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 Go(run, menu, "Options");
                 run.Press(Buttons.A);
                 SpinBoxEntry music = (SpinBoxEntry)Selected(menu);
@@ -219,7 +207,7 @@ namespace DrunkLib.Tests
             using (VirtualGamePad two = VirtualGamePad.Attach())
             {
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 Go(run, menu, "Versus");
                 run.Press(Buttons.A);
 
@@ -230,7 +218,7 @@ namespace DrunkLib.Tests
                 Assert.True(run.Pixel(64 + (int)(0.9f * 308) + 5, 36 + (int)(0.9f * 84) + 5).R > 100);
                 Assert.True(run.Pixel(64 + (int)(0.9f * 908) + 5, 36 + (int)(0.9f * 168) + 5).R > 100);
                 run.Press(Buttons.A);
-                Press(run, two, Buttons.A);
+                run.Press(Buttons.A, two);
                 run.RunUntil(() => menu.GetActiveScreen() != null && menu.GetActiveScreen().MenuTitle == "CHARSEL", 60);
 
                 MenuScreen charsel = menu.GetActiveScreen();
@@ -263,7 +251,7 @@ namespace DrunkLib.Tests
                 run.Press(Buttons.A);
 
                 // Pad two's selection completes it: Play follows with both pads.
-                Press(run, two, Buttons.A);
+                run.Press(Buttons.A, two);
                 run.SwitchTo(ExampleGame.PlayState);
                 global::DrunkLib.GameStates.DrunkGameState play = run.Game.DrunkGameStateManager.GetActiveState();
                 Assert.Equal("One|Two", play.GameStateVars["PLAYERINDEX"]);
@@ -281,7 +269,7 @@ namespace DrunkLib.Tests
             {
                 // Music at 90 from the start menu's options.
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 Go(run, menu, "Options");
                 run.Press(Buttons.A);
                 run.Press(Buttons.A);
@@ -346,7 +334,7 @@ namespace DrunkLib.Tests
             using (VirtualGamePad two = VirtualGamePad.Attach())
             {
                 OpenStartMenu(run);
-                DrunkMenu menu = StartMenu(run);
+                DrunkMenu menu = run.StartMenu;
                 Go(run, menu, "Play");
                 run.Press(Buttons.A);
                 run.SwitchTo(ExampleGame.PlayState);
@@ -356,9 +344,9 @@ namespace DrunkLib.Tests
                 run.Press(Buttons.Start);
                 run.Press(Buttons.Start);
                 run.Press(Buttons.Start);
-                Press(run, two, Buttons.DPadDown);
+                run.Press(Buttons.DPadDown, two);
                 Assert.Equal("Resume", Selected(osd).Name);
-                Press(run, two, Buttons.Start);
+                run.Press(Buttons.Start, two);
                 Assert.True(run.Game.DrunkGameStateManager.OSDGameState.IsActive);
                 run.Press(Buttons.DPadDown);
                 Assert.Equal("Quit", Selected(osd).Name);

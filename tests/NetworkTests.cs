@@ -25,21 +25,16 @@ namespace DrunkLib.Tests
         const string JoinScreen = "JOINMENUTOSYSLINKCHARSEL_RANKED";
         static readonly SignedInGamer RemoteGamer = new SignedInGamer("Remote", PlayerIndex.Two);
 
-        static DrunkMenu Menu(ExampleRunner run)
-        {
-            return ((MenuGameState)run.Game.DrunkGameStateManager.GetState(ContentEnums.STARTMENU)).MenuScreenManager.Menu;
-        }
-
         static string Screen(ExampleRunner run)
         {
-            MenuScreen s = Menu(run).GetActiveScreen();
+            MenuScreen s = run.StartMenu.GetActiveScreen();
             return s == null ? null : s.MenuTitle;
         }
 
         /// <summary>Moves down to the named entry of the active screen and presses A on it.</summary>
         static void Choose(ExampleRunner run, string entry)
         {
-            MenuScreen s = Menu(run).GetActiveScreen();
+            MenuScreen s = run.StartMenu.GetActiveScreen();
             Func<MenuEntry, bool> named = e => e.Name == entry || e.Text == entry;
             for (int i = 0; i < 12 && !named(s.MenuEntries[s.SelectedEntry]); i++)
                 run.Press(Buttons.DPadDown);
@@ -77,7 +72,7 @@ namespace DrunkLib.Tests
 
         static CharacterSelectorEntry Selector(ExampleRunner run, string name)
         {
-            return (CharacterSelectorEntry)Menu(run).GetScreen(JoinScreen).MenuEntries.First(e => e.Name == name);
+            return (CharacterSelectorEntry)run.StartMenu.GetScreen(JoinScreen).MenuEntries.First(e => e.Name == name);
         }
 
         [Fact]
@@ -140,7 +135,7 @@ namespace DrunkLib.Tests
 
                 Choose(run, "FindSystemLink");
                 string entry = ContentEnums.NETSESSIONENTRYITEM + RemoteGamer.Gamertag;
-                run.RunUntil(() => Menu(run).GetActiveScreen().MenuEntries.Any(e => e.Text == entry));
+                run.RunUntil(() => run.StartMenu.GetActiveScreen().MenuEntries.Any(e => e.Text == entry));
                 Choose(run, entry);
                 run.RunUntil(() => Screen(run) == JoinScreen);
 
@@ -195,7 +190,7 @@ namespace DrunkLib.Tests
                     // Pad two has no signed-in gamer.
                     run.Press(Buttons.DPadUp);
                     run.Press(Buttons.DPadUp);
-                    Assert.Equal("HostSystemLink", Menu(run).GetActiveScreen().MenuEntries[Menu(run).GetActiveScreen().SelectedEntry].Name);
+                    Assert.Equal("HostSystemLink", run.StartMenu.GetActiveScreen().MenuEntries[run.StartMenu.GetActiveScreen().SelectedEntry].Name);
                     using (VirtualGamePad two = VirtualGamePad.Attach())
                     {
                         run.Frames(2);
@@ -208,7 +203,7 @@ namespace DrunkLib.Tests
 
                     // A search that finds nothing says so; a join then has nothing to join.
                     Choose(run, "FindSystemLink");
-                    run.RunUntil(() => Menu(run).GetActiveScreen().MenuEntries.Any(e => e.Text == "No Network Session Found."));
+                    run.RunUntil(() => run.StartMenu.GetActiveScreen().MenuEntries.Any(e => e.Text == "No Network Session Found."));
                     NetworkManager.JoinSession(RemoteGamer.Gamertag, PlayerIndex.One);
                     run.RunUntil(() => output.ToString().Contains("List before create or jon a session."));
 

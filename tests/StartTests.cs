@@ -16,14 +16,12 @@ namespace DrunkLib.Tests
     {
         static bool IsGrey(Color c) { return c.R > 100 && c.R < 160 && c.G == c.R && c.B == c.R; }
 
-        /// <summary>From the main menu: moves down to the entry, then A.</summary>
-        static void Choose(ExampleRunner run, int entry)
+        /// <summary>From the main menu: moves down to the named entry, then A.</summary>
+        static void Choose(ExampleRunner run, string entry)
         {
             run.SwitchTo(ContentEnums.STARTMENU);
             run.Frames(2);
-            global::Menu.MenuGameState menu = (global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetActiveState();
-            for (int i = 0; i < 10 && menu.MenuScreenManager.Menu.GetActiveScreen().SelectedEntry != entry; i++)
-                run.Press(Buttons.DPadDown);
+            MenuTests.Go(run, run.StartMenu, entry);
             run.Press(Buttons.A);
         }
 
@@ -73,9 +71,8 @@ namespace DrunkLib.Tests
                 Assert.False(run.Game.DrunkGameStateManager.GetState(ExampleGame.TitleState).IsActive);
 
                 // Leaving the menu plays its exit animations first.
-                Choose(run, 2);
-                Assert.True(((global::Menu.MenuGameState)run.Game.DrunkGameStateManager.GetState(ContentEnums.STARTMENU))
-                    .MenuScreenManager.Menu.AdditionalMenuElements["Fireworks"].IsUpdateEnabled);
+                Choose(run, "Credits");
+                Assert.True(run.StartMenu.AdditionalMenuElements["Fireworks"].IsUpdateEnabled);
                 run.SwitchTo(ExampleGame.CreditsState);
             }
         }
@@ -86,7 +83,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 run.Press(Buttons.Start);
-                Choose(run, 1);
+                Choose(run, "SlideShow");
                 run.SwitchTo(ExampleGame.SlideShowState);
                 DrunkGameState slides = run.Game.DrunkGameStateManager.GetActiveState();
                 // The first slide's sound plays once it has faded in.
@@ -107,11 +104,11 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 run.Press(Buttons.Start);
-                Choose(run, 1);
+                Choose(run, "SlideShow");
                 run.SwitchTo(ExampleGame.SlideShowState);
                 run.SwitchTo(ContentEnums.STARTMENU);
 
-                Choose(run, 2);
+                Choose(run, "Credits");
                 run.SwitchTo(ExampleGame.CreditsState);
                 run.Frames(10);
                 run.Screenshot("/tmp/credits.png");
@@ -128,7 +125,7 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 run.Press(Buttons.Start);
-                Choose(run, 3);
+                Choose(run, "Exit");
                 run.SwitchTo(LangResource.PromoState);
                 Assert.False(run.ExitRequested);
                 run.Pad.Press(Buttons.X);
