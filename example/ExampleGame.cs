@@ -50,7 +50,6 @@ namespace DrunkExample
 
             GameTitleGameState title = new GameTitleGameState();
             title.StateName = TitleState;
-            title.StateBgMusic = "TitleMusic";
             title.NextGameState = ContentEnums.STARTMENU;
             title.GameTitleImage = Content.Load<Texture2D>("Graphics2D/TitleScreen/Title");
             title.IsActive = true;

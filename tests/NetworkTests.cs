@@ -100,6 +100,14 @@ namespace DrunkLib.Tests
                 CharacterSelectorEntry other = Selector(run, "OtherConsole");
                 run.RunUntil(() => other.CharacterName == "Ninja" && other.Selected);
 
+                // Only the network pad drives the join screen: pad two's A does nothing.
+                using (VirtualGamePad two = VirtualGamePad.Attach())
+                {
+                    run.Frames(2);
+                    run.Press(Buttons.A, two);
+                }
+                Assert.Equal("", Received(remote));
+
                 // This console picks Ninja: the choice reaches the other console; it is not ready
                 // yet, so the example stays in the menu.
                 run.Press(Buttons.A);
@@ -118,6 +126,20 @@ namespace DrunkLib.Tests
                 // The other console leaves: this one goes back and its session ends.
                 remote.Dispose();
                 run.RunUntil(() => Screen(run) == "NETWORK" && NetworkManager.NetSession == null);
+
+                // Hosting, being joined and going back with B, ten times: the session thread
+                // never updates a session that is being torn down.
+                for (int i = 0; i < 10; i++)
+                {
+                    Choose(run, "HostSystemLink");
+                    run.RunUntil(() => Screen(run) == ContentEnums.SYSLINKCHARSEL);
+                    found = Complete(run, NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { RemoteGamer }, props, null, null), NetworkSession.EndFind);
+                    remote = Complete(run, NetworkSession.BeginJoin(found[0], null, null), NetworkSession.EndJoin);
+                    run.RunUntil(() => Screen(run) == JoinScreen);
+                    run.Press(Buttons.B);
+                    run.RunUntil(() => Screen(run) == "NETWORK" && NetworkManager.NetSession == null);
+                    remote.Dispose();
+                }
             }
         }
 

@@ -105,6 +105,7 @@ namespace DrunkLib.Tests
                     Assert.True(back.locked["Dario"]);
                     Assert.Equal(7, back.battle_win);
                     Assert.Equal(back.Check(), back.check);
+                    Assert.Equal(PlayerIndex.Two, back.pindex);
                 }
             }
             finally

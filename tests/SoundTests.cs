@@ -77,21 +77,21 @@ namespace DrunkLib.Tests
             using (ExampleRunner run = new ExampleRunner())
             {
                 DrunkSoundManager sound = run.Game.SoundManager;
-                sound.PlayBgMusic("TitleMusic", false);
+                sound.PlayBgMusic("MenuMusic", false);
                 Cue title = Music(sound);
                 // Not stopped (the placeholder cues last 0.1 s: this one is held by a pause).
                 title.Pause();
-                sound.PlayBgMusic("TitleMusic", false);
+                sound.PlayBgMusic("MenuMusic", false);
                 Assert.Same(title, Music(sound));
                 Assert.True(title.IsPaused);
 
-                sound.PlayBgMusic("TitleMusic", true);
+                sound.PlayBgMusic("MenuMusic", true);
                 Cue again = Music(sound);
                 Assert.NotSame(title, again);
 
                 sound.StopBgMusic();
                 Assert.True(again.IsStopped);
-                sound.PlayBgMusic("TitleMusic", false);
+                sound.PlayBgMusic("MenuMusic", false);
                 Assert.NotSame(again, Music(sound));
             }
         }

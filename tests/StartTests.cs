@@ -32,6 +32,8 @@ namespace DrunkLib.Tests
             {
                 Assert.Equal(ExampleGame.TitleState, run.Active);
                 run.Game.Output.Push("console line");
+                // A long line is wrapped, its parts joined by the font's '¬'.
+                run.Game.Output.Print(string.Join(" ", System.Linq.Enumerable.Repeat("console", 20)));
                 run.Frames(2);
                 // At the default 0.9 scale on 1280x720 the title picture starts at (64, 36).
                 Assert.True(IsGrey(run.Pixel(66, 38)));
@@ -62,6 +64,9 @@ namespace DrunkLib.Tests
                 Assert.True(Guide.IsTrialMode);
                 run.Press(Buttons.Start);
                 Assert.True(run.Game.DrunkGameStateManager.isSwitchingState);
+                // The loading picture rises from dark to grey.
+                run.RunUntil(() => run.Pixel(640, 500).R > 0);
+                Assert.True(run.Pixel(640, 500).R < 100);
                 run.RunUntil(() => run.Game.SoundManager.BgVolume < 0.5f);
                 // The only unlocked character's loading screen covers the screen.
                 run.RunUntil(() => IsGrey(run.Pixel(640, 500)));
@@ -112,8 +117,18 @@ namespace DrunkLib.Tests
                 run.SwitchTo(ExampleGame.CreditsState);
                 run.Frames(10);
                 run.Screenshot("/tmp/credits.png");
-                // Holding A speeds the lines up; the menu follows the last line.
+                // Holding A speeds the lines up; the menu follows the last line. The lines pass
+                // under the black bar over the top margin (36 px at the 0.9 scale).
                 run.Pad.Press(Buttons.A);
+                bool marginBlack = true;
+                run.RunUntil(() =>
+                {
+                    Color[] screen = run.Capture();
+                    for (int i = 0; i < 36 * 1280; i++)
+                        marginBlack &= screen[i] == Color.Black;
+                    return run.Game.DrunkGameStateManager.isSwitchingState;
+                });
+                Assert.True(marginBlack);
                 run.SwitchTo(ContentEnums.STARTMENU);
                 run.Pad.Release(Buttons.A);
             }

@@ -365,7 +365,7 @@ namespace DrunkLib.Core
             GraphicsDevice.Clear(Color.Black);
             // BackToFront sorting means layer depth, not call order, decides overlap. The gamer
             // tag's depth of 0.2 and the debug text's depth of 0 rely on this.
-            SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
+            SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
             SpriteBatch.DrawHorizontalsStrips();
             if (ShowFPS || ShowConsole)
             {

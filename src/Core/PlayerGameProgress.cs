@@ -277,11 +277,11 @@ namespace DrunkLib.Core
         #endregion
         /// <summary>
         /// Returns a new object and leaves this one untouched. The stored check is loaded but not
-        /// verified here, and the player index resets to One.
+        /// verified here; the new object keeps this one's player index.
         /// </summary>
         public PlayerGameProgress DeserializeXML(string path)
         {
-            PlayerGameProgress ret = new PlayerGameProgress();
+            PlayerGameProgress ret = new PlayerGameProgress(pindex);
             content_PlayerGameProgress tmp = new content_PlayerGameProgress();
             tmp = (content_PlayerGameProgress)BaseSerializator.DeserializeXML(path, tmp.GetType());
             int tmp2 = tmp.names.Length;

@@ -43,6 +43,10 @@ namespace DrunkLib.Network
         static object OnCreateCompletedLock = new object();
         static object OnJoinCompletedLock = new object();
         static object OnFindCompletedLock = new object();
+
+        // Held by UpdateSession, KillSession and the callbacks while they publish and set up the
+        // session, so the session thread never updates a session that is torn down or not set up.
+        static object SessionLock = new object();
         
         #endregion
 
@@ -383,32 +387,35 @@ namespace DrunkLib.Network
         /// </summary>
         public static void KillSession()
         {
-            if (NetSession == null)
+            lock (SessionLock)
             {
-                return;
-            }
-
-            // Update is paused while the session is torn down, so UpdateSession does not touch a
-            // session being disposed.
-            UpdateThreadRunning = false;
-
-            //se la sessione è in corso...termina
-            if (NetSession.SessionState == NetworkSessionState.Playing)
-            {
-                // Only the host may end the game; the Update that follows pushes the state change
-                // out before disposal.
-                if (NetSession.IsHost)
+                if (NetSession == null)
                 {
-                    NetSession.EndGame();
+                    return;
                 }
-                NetSession.Update();
+
+                // The session lock keeps UpdateSession out while the session is torn down, so it does
+                // not touch a session being disposed.
+                UpdateThreadRunning = false;
+
+                //se la sessione è in corso...termina
+                if (NetSession.SessionState == NetworkSessionState.Playing)
+                {
+                    // Only the host may end the game; the Update that follows pushes the state change
+                    // out before disposal.
+                    if (NetSession.IsHost)
+                    {
+                        NetSession.EndGame();
+                    }
+                    NetSession.Update();
+                }
+
+                NetSession.Dispose();
+
+                NetSession = null;
+
+                UpdateThreadRunning = true;
             }
-
-            NetSession.Dispose();
-
-            NetSession = null;
-
-            UpdateThreadRunning = true;
         }
 
         private static void CreateSessionCompletedCallback(IAsyncResult result)
@@ -425,33 +432,36 @@ namespace DrunkLib.Network
                 return;
             }
 
-            //tenta di chiudere la sessione esistente (controllo interno alla classe)
-            KillSession();
-
-            //termina la creazione della sessione
-            try
+            lock (SessionLock)
             {
-                // If EndCreate throws, NetSession stays null from KillSession and the method
-                // returns below without raising the event.
-                NetSession = NetworkSession.EndCreate(result);
-            }
-            catch (NetworkException e)
-            {
-                DrunkHelper.MsgBox(e.Message, PlayerIndex);
-            }
+                //tenta di chiudere la sessione esistente (controllo interno alla classe)
+                KillSession();
 
-            //se la sessione non è inizializzata della sessione...fail
-            if (NetSession == null)
-            {
-                return;
+                //termina la creazione della sessione
+                try
+                {
+                    // If EndCreate throws, NetSession stays null from KillSession and the method
+                    // returns below without raising the event.
+                    NetSession = NetworkSession.EndCreate(result);
+                }
+                catch (NetworkException e)
+                {
+                    DrunkHelper.MsgBox(e.Message, PlayerIndex);
+                }
+
+                //se la sessione non è inizializzata della sessione...fail
+                if (NetSession == null)
+                {
+                    return;
+                }
+
+                //applica delle impostazioni specifiche
+                NetSession.AllowHostMigration = false;
+                NetSession.AllowJoinInProgress = false;
+
+                //+boot()
+                InitNetSession();
             }
-
-            //applica delle impostazioni specifiche
-            NetSession.AllowHostMigration = false;
-            NetSession.AllowJoinInProgress = false;
-
-            //+boot()
-            InitNetSession();
 
             //sollevo l'evento di sessione creata correttamente
             if (onCreateCompleted != null)
@@ -475,35 +485,38 @@ namespace DrunkLib.Network
                 return;
             }
 
-            //tenta di chiudere la sessione esistente (controllo interno alla classe)
-            KillSession();
-
-            try
+            lock (SessionLock)
             {
-                NetSession = NetworkSession.EndJoin(result);
-            }
-            catch (NetworkException e)
-            {
-                //go back to the menu
-                var ms = DrunkLib.Core.DrunkGame.Instance.DrunkGameStateManager.GetState(ContentEnums.STARTMENU) as global::Menu.MenuGameState;
-                if (ms != null)
-                    if (ms.MenuScreenManager.Menu.GetActiveScreen() != null)
-                        ms.MenuScreenManager.Menu.GetActiveScreen().ClearEntriesList();
-                DrunkHelper.MsgBox(e.Message, PlayerIndex);
-            }
+                //tenta di chiudere la sessione esistente (controllo interno alla classe)
+                KillSession();
 
-            //se la sessione non è inizializzata della sessione...fail
-            if (NetSession == null)
-            {
-                return;
+                try
+                {
+                    NetSession = NetworkSession.EndJoin(result);
+                }
+                catch (NetworkException e)
+                {
+                    //go back to the menu
+                    var ms = DrunkLib.Core.DrunkGame.Instance.DrunkGameStateManager.GetState(ContentEnums.STARTMENU) as global::Menu.MenuGameState;
+                    if (ms != null)
+                        if (ms.MenuScreenManager.Menu.GetActiveScreen() != null)
+                            ms.MenuScreenManager.Menu.GetActiveScreen().ClearEntriesList();
+                    DrunkHelper.MsgBox(e.Message, PlayerIndex);
+                }
+
+                //se la sessione non è inizializzata della sessione...fail
+                if (NetSession == null)
+                {
+                    return;
+                }
+
+                //applica delle impostazioni specifiche
+                NetSession.AllowHostMigration = false;
+                NetSession.AllowJoinInProgress = false;
+
+                //+boot()
+                InitNetSession();
             }
-
-            //applica delle impostazioni specifiche
-            NetSession.AllowHostMigration = false;
-            NetSession.AllowJoinInProgress = false;
-
-            //+boot()
-            InitNetSession();
             
             //sollevo l'evento di sessione creata correttamente
             if (onJoinCompleted != null)
@@ -575,74 +588,77 @@ namespace DrunkLib.Network
                 return;
             }
 
-            if (NetSession == null)
+            lock (SessionLock)
             {
-                //sessione fallita ?
-                return;
-            }
-
-            if (NetSession.IsDisposed)
-            {
-                //sessione fallita ?
-                return;
-            }
-            try
-            {
-                //update della sessione
-                NetSession.Update();
-            }
-            catch (Exception e)
-            {
-                // A failing Update ends and drops the session here instead of leaving it half
-                // alive.
-                DrunkHelper.MsgBox(e.Message, PlayerIndex);
-                NetSession.Dispose();
-                NetSession = null;
-                return;
-            }
-
-            if (NetSession == null)
-            {
-                return;
-            }
-
-            //ricezione dati da altre piattaforme
-            //nb: i singoli giocatori sono locali se la rete non funziona correttamente
-            foreach (LocalNetworkGamer local in NetSession.LocalGamers)
-            {
-                // Packets are read in a loop until none are left, so none wait for the next frame.
-                while (local.IsDataAvailable)
+                if (NetSession == null)
                 {
-                    NetworkGamer sender;
+                    //sessione fallita ?
+                    return;
+                }
 
-                    local.ReceiveData(packetReader, out sender);
+                if (NetSession.IsDisposed)
+                {
+                    //sessione fallita ?
+                    return;
+                }
+                try
+                {
+                    //update della sessione
+                    NetSession.Update();
+                }
+                catch (Exception e)
+                {
+                    // A failing Update ends and drops the session here instead of leaving it half
+                    // alive.
+                    DrunkHelper.MsgBox(e.Message, PlayerIndex);
+                    NetSession.Dispose();
+                    NetSession = null;
+                    return;
+                }
 
-                    // Packets sent by a local gamer are skipped, so nothing echoes back.
-                    if (sender.IsLocal == false)
+                if (NetSession == null)
+                {
+                    return;
+                }
+
+                //ricezione dati da altre piattaforme
+                //nb: i singoli giocatori sono locali se la rete non funziona correttamente
+                foreach (LocalNetworkGamer local in NetSession.LocalGamers)
+                {
+                    // Packets are read in a loop until none are left, so none wait for the next frame.
+                    while (local.IsDataAvailable)
                     {
-                        string rcv = packetReader.ReadString();
+                        NetworkGamer sender;
 
-                        // Wire format is "key,value"; only the first two fields are kept, so a
-                        // value with commas is cut at the first comma, e.g. "pos,1,2" stores "1".
-                        var coppiarcv = rcv.Split(new char[] { ',' });
-                        if (coppiarcv.Length < 2)
+                        local.ReceiveData(packetReader, out sender);
+
+                        // Packets sent by a local gamer are skipped, so nothing echoes back.
+                        if (sender.IsLocal == false)
                         {
-                            continue;
-                        }
-                        string chiave = coppiarcv[0];
-                        string val = coppiarcv[1];
+                            string rcv = packetReader.ReadString();
+
+                            // Wire format is "key,value"; only the first two fields are kept, so a
+                            // value with commas is cut at the first comma, e.g. "pos,1,2" stores "1".
+                            var coppiarcv = rcv.Split(new char[] { ',' });
+                            if (coppiarcv.Length < 2)
+                            {
+                                continue;
+                            }
+                            string chiave = coppiarcv[0];
+                            string val = coppiarcv[1];
                         
-                        if (!receivedData.ContainsKey(chiave))
-                        {
-                            receivedData.Add(chiave, val);
-                        }
-                        else
-                        {
-                            receivedData[chiave] = val;
-                        }
+                            if (!receivedData.ContainsKey(chiave))
+                            {
+                                receivedData.Add(chiave, val);
+                            }
+                            else
+                            {
+                                receivedData[chiave] = val;
+                            }
 
 
-                        DrunkLib.Core.DrunkGame.Instance.Output.Push("RCVD data: " + chiave + " = " + val);              
+                            DrunkLib.Core.DrunkGame.Instance.Output.Push("RCVD data: " + chiave + " = " + val);              
+                        }
                     }
                 }
             }
