@@ -394,8 +394,8 @@ namespace DrunkLib.Network
                     return;
                 }
 
-                // The session lock keeps UpdateSession out while the session is torn down, so it does
-                // not touch a session being disposed.
+                // The session lock keeps UpdateSession out while the session is torn down, so it
+                // does not touch a session being disposed.
                 UpdateThreadRunning = false;
 
                 //se la sessione è in corso...termina
