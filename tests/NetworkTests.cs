@@ -96,9 +96,10 @@ namespace DrunkLib.Tests
 
                 // The other console picks Ninja: it shows here.
                 Send(remote, "SSL2", "Ninja");
-                Send(remote, "SSL0", "0");
                 CharacterSelectorEntry other = Selector(run, "OtherConsole");
-                run.RunUntil(() => other.CharacterName == "Ninja" && other.Selected);
+                run.RunUntil(() => other.CharacterName == "Ninja");
+                Send(remote, "SSL0", "0");
+                run.RunUntil(() => other.Selected);
 
                 // Only the network pad drives the join screen: pad two's A does nothing.
                 using (VirtualGamePad two = VirtualGamePad.Attach())
@@ -172,6 +173,7 @@ namespace DrunkLib.Tests
 
                 // Both choose and both are ready: the example goes on to the gameplay state.
                 Send(remote, "SSL2", "Ninja");
+                run.RunUntil(() => Selector(run, "OtherConsole").CharacterName == "Ninja");
                 Send(remote, "SSL0", "0");
                 remote.LocalGamers[0].IsReady = true;
                 run.RunUntil(() => Selector(run, "OtherConsole").Selected);
