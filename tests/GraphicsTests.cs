@@ -7,6 +7,7 @@ using DrunkLib.Graphics2D;
 using DrunkLib.Util;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -123,6 +124,22 @@ namespace DrunkLib.Tests
                 Assert.True(spinner.Rotation > 1f && pulser.IsUpdateEnabled);
                 run.RunUntil(() => stand.IsUpdateEnabled, 60);
                 Assert.False(win.IsUpdateEnabled || win.IsDrawEnabled);
+
+                // The ContentManager keeps its textures for the other owners and for a reload
+                // when one owner unloads: the sign, the black bars, one of the arrow spin boxes.
+                ContentManager content = run.Game.Content;
+                BackgroundSprite sign = play.GetBackgroundSprite("Sign");
+                sign.UnloadContent();
+                run.Game.SpriteBatch.UnloadContent();
+                DrunkLib.Menu.DrunkMenu osd = run.Game.DrunkGameStateManager.OSDGameState.MenuScreenManager.Menu;
+                osd.GetScreen("System Options").MenuEntries.Find(e => e.Name == "Horizontal").UnloadContent();
+                Assert.False(content.Load<Texture2D>("Image\\Backgrounds\\BarSign").IsDisposed);
+                Assert.False(content.Load<Texture2D>("Tilesets/black_horizontalStrip").IsDisposed);
+                Assert.False(content.Load<Texture2D>("Textures/Menu/Arrow").IsDisposed);
+                sign.LoadContent(ref content);
+                run.Game.SpriteBatch.LoadContent(ref content);
+                run.Frames(2);
+                Assert.True(Black(run.Pixel(1170, 640)), "no sign after its reload");
             }
         }
 
@@ -170,6 +187,21 @@ namespace DrunkLib.Tests
                 ninja.PlayAnimation("Win");
                 Step(ninja, 100);
                 Assert.Equal(new Vector2(0.5f), ninja.GetAnimation2D("Win").Scale);
+
+                // A copy has its own frame events and scripts, and unloading it leaves the shared
+                // texture; added to a state beside its original, it is removed under its own key.
+                DrunkGameState title = run.Game.DrunkGameStateManager.GetActiveState();
+                Animation2D copy = new Animation2D(looper);
+                title.AddGameObject(looper, false);
+                title.AddGameObject(copy, false);
+                title.RemoveGameObject(copy);
+                Assert.Same(looper, title.GetAnimation2D("Looper"));
+                title.RemoveGameObject(looper);
+                copy.LoadContent(ref content);
+                copy.UnloadContent();
+                Assert.NotEmpty(looper.OnFrameValues);
+                Assert.NotEmpty(looper.ScriptList);
+                Assert.False(looper.FramesList.IsDisposed);
                 content.Unload();
             }
         }

@@ -109,7 +109,7 @@ namespace DrunkLib.Tests
                 run.Press(Buttons.A);
                 MenuTests.Go(run, menu, "Rumble");
 
-                // The script's "0.3|1|0.5|" is 0.3 seconds, left motor 1, right 0.5.
+                // The script's "0.3|1|0.5" is 0.3 seconds, left motor 1, right 0.5.
                 run.Pad.Press(Buttons.A);
                 run.Frames(2);
                 run.Pad.Release(Buttons.A);

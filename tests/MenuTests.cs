@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using DrunkExample;
+using DrunkLib.Core;
 using DrunkLib.Menu;
 using DrunkLib.Util;
 using Microsoft.Xna.Framework;
@@ -65,10 +66,16 @@ namespace DrunkLib.Tests
                 DrunkMenu menu = run.StartMenu;
                 Assert.Equal("MAIN", menu.GetActiveScreen().MenuTitle);
 
-                // ChangeVisibilityToEntriesGroup, with its two groups "more|less|".
+                // ChangeVisibilityToEntriesGroup, with its two groups "more|less".
                 Go(run, menu, "More");
                 run.Press(Buttons.A);
                 Assert.True(Entry<ButtonEntry>(menu, "MAIN", "Rumble").Visible);
+                // An entry built in code registers its scripts when it is made visible.
+                ButtonEntry built = new ButtonEntry("Built");
+                built.ScriptList.Add(new Script { EventName = ScriptEvents.CLICK, Action = ScriptActions.PLAYSFX });
+                built.Visible = false;
+                built.Visible = true;
+                Assert.True(built.IsRegisteredEvents);
 
                 // ChangeMenu; B goes back to the screen's OnBackGoToMenu.
                 Go(run, menu, "Options");
@@ -204,12 +211,20 @@ namespace DrunkLib.Tests
         public void PadsGoToTheSidesThenTheirCharactersAreSelectedAndPlayStartsWithBothPads()
         {
             using (ExampleRunner run = new ExampleRunner())
-            using (VirtualGamePad two = VirtualGamePad.Attach())
+            using (VirtualGamePad unplugged = VirtualGamePad.Attach())
             {
                 OpenStartMenu(run);
                 DrunkMenu menu = run.StartMenu;
                 Go(run, menu, "Versus");
                 run.Press(Buttons.A);
+
+                // Pad two goes right and is unplugged, which frees its place; plugged in again,
+                // it goes right once more.
+                Stick(run, unplugged, 1);
+                unplugged.Detach();
+                run.Frames(2);
+                using VirtualGamePad two = VirtualGamePad.Attach();
+                run.Frames(2);
 
                 // Pad one to the left, pad two to the right, A on both: the next screen follows.
                 Stick(run, run.Pad, -1);

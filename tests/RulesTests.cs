@@ -23,13 +23,18 @@ namespace DrunkLib.Tests
             Assert.Equal(0, p.exp["Ninja"]);
             Assert.Equal(1, p.level["Ninja"]);
             Assert.Equal(PlayerIndex.Two, p.pindex);
+
+            // A list without the four starters unlocks none and adds none, so it serializes.
+            PlayerGameProgress few = PlayerGameProgress.Default(new List<string> { "Alien" });
+            Assert.Equal(new[] { "Alien" }, few.CharactersList());
+            few.SerializeXML(Path.GetTempFileName());
         }
 
         [Fact]
         public void LevelsFollowTheGaussSeries()
         {
             PlayerGameProgress p = new PlayerGameProgress();
-            Assert.Equal(2, p.getlevel(0));
+            Assert.Equal(1, p.getlevel(0));
             Assert.Equal(2, p.getlevel(2999));
             Assert.Equal(3, p.getlevel(3000));
             Assert.Equal(15.0, DrunkHelper.gauss_serie(5));
@@ -43,10 +48,12 @@ namespace DrunkLib.Tests
             int before = DrunkHelper.msgcount();
             Assert.True(p.win_battle("Alien"));
             Assert.Equal(500, p.exp["Alien"]);
+            Assert.Equal(1, p.level["Alien"]);
+            Assert.True(p.win_battle("Alien"));
             Assert.Equal(2, p.level["Alien"]);
             Assert.True(p.win_multiplayer("Alien"));
             Assert.True(p.win_systemlink("Alien"));
-            Assert.Equal(700, p.exp["Alien"]);
+            Assert.Equal(1200, p.exp["Alien"]);
             // One level-up message only: the level was stored by the first win.
             Assert.Equal(before + 1, DrunkHelper.msgcount());
             Assert.True(p.win_xboxlive("Ninja", 5, 3));
@@ -93,6 +100,8 @@ namespace DrunkLib.Tests
         public void WrapBreaksLinesUnderTheLength()
         {
             Assert.Equal(new[] { " aa bb cc", "dddd" }, BufferCircolareStr.Wrap("aa bb\tcc dddd", 10));
+            // A span from a word starting with '|' to the next '|' stays on one line.
+            Assert.Equal(new[] { " |aa bb cc dd| ee" }, BufferCircolareStr.Wrap("|aa bb cc dd| ee", 6));
             BufferCircolareStr b = new BufferCircolareStr(2);
             b.Print("aa bb cc dddd", 10);
             Assert.Equal(" aa bb cc¬dddd\n", b.Dump());
@@ -103,6 +112,7 @@ namespace DrunkLib.Tests
         {
             Assert.Equal(new Vector2(1.5f, 2f), DrunkHelper.ToVector2("1.5,2"));
             Assert.Equal(new Vector2(-3f, 4.25f), DrunkHelper.ToVector2("-3 4.25"));
+            Assert.Equal(new Vector2(1f, 2f), DrunkHelper.ToVector2("1, 2"));
         }
     }
 
@@ -159,6 +169,11 @@ namespace DrunkLib.Tests
             Assert.Equal("broken", bad.error);
             Assert.True(h.WaitOne(0));
             Assert.Equal(2, calls);
+
+            // A handle asked for only after the failure starts set too.
+            DrunkAsyncResult late = new DrunkAsyncResult(null, null);
+            late.Fail();
+            Assert.True(late.AsyncWaitHandle.WaitOne(0));
         }
     }
 

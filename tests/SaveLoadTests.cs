@@ -7,6 +7,7 @@ using DrunkLib.Store;
 using DrunkLib.Util;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
@@ -132,7 +133,7 @@ namespace DrunkLib.Tests
         }
 
         [Fact]
-        public void FullGameRefusesPlayerOneSavesGuideVisibleAndMissingFiles()
+        public void FullGameSavesForPlayerOneAndRefusesGuideVisibleAndMissingFiles()
         {
             Forget(PlayerIndex.One);
             Forget(PlayerIndex.Three);
@@ -146,8 +147,9 @@ namespace DrunkLib.Tests
                     PlayerGameProgress two = ProgressOf(run, PlayerIndex.Two);
                     run.Game.Progress[PlayerIndex.One] = one;
                     run.Game.Progress[PlayerIndex.Two] = two;
-                    Assert.False(RunUntilDone(run, run.Game.Save(PlayerIndex.One)).Result);
-                    Assert.False(File.Exists(ProgressFile(PlayerIndex.One)));
+                    Assert.True(RunUntilDone(run, run.Game.Save(PlayerIndex.One)).Result);
+                    Assert.True(File.Exists(ProgressFile(PlayerIndex.One)));
+                    Forget(PlayerIndex.One);
 
                     // Nothing to save, then no saved file: failed results, nothing loaded, and the
                     // container (held from before, so it is used without the selector) closed
@@ -254,6 +256,17 @@ namespace DrunkLib.Tests
                 run.Frames(1);
                 Assert.Equal(Grey, run.Pixel(260, 160));
                 Assert.Equal(Color.Black, run.Pixel(266, 166));
+
+                // A region of a sheet drawn by position keeps the region's size: 50 of 100 px.
+                Texture2D sheet = new Texture2D(run.Game.GraphicsDevice, 100, 10);
+                Color[] white = new Color[1000];
+                Array.Fill(white, Color.White);
+                sheet.SetData(white);
+                batch.Begin();
+                batch.Draw(sheet, new Vector2(0, 400), new Rectangle(0, 0, 50, 10), Color.White);
+                batch.End();
+                Assert.Equal(Color.White, run.Pixel(225, 505));
+                Assert.Equal(Color.Black, run.Pixel(275, 505));
             }
         }
     }

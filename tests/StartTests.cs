@@ -1,8 +1,13 @@
+using System;
+using System.Collections.Generic;
 using DrunkExample;
 using DrunkLib.GameStates;
+using DrunkLib.Graphics2D;
 using DrunkLib.Util;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -104,6 +109,42 @@ namespace DrunkLib.Tests
         }
 
         [Fact]
+        public void SlideShowLoopsItsPassesThroughAPauseAndGoesOnPastSlidesWithoutASound()
+        {
+            using (ExampleRunner run = new ExampleRunner())
+            {
+                ContentManager content = new ContentManager(run.Game.Services, "Content");
+                SlideShow show = content.Load<SlideShow>(@"Graphics2D\SlideShows\SlideShowIntro");
+                // Two passes, waiting for the slides' sounds: they have none, though a cue exists.
+                show.LoopSlideShow = true;
+                show.LoopCount = 2;
+                show.UseSfxDuration = true;
+                show.SoundEffectsList.Clear();
+                show.LoadContent(ref content);
+                run.Game.SoundManager.PlaySFX("SlideSound");
+                show.Play();
+                show.Pause();
+                show.Play();
+                GameTime step = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(100));
+                int firstSlideAgain = 0;
+                bool firstShown = true;
+                for (int i = 0; i < 2000 && show.IsPlaying; i++)
+                {
+                    show.Update(ref step);
+                    if (show.SlideList[0].IsDrawEnabled && !firstShown)
+                        firstSlideAgain++;
+                    firstShown = show.SlideList[0].IsDrawEnabled;
+                }
+                Assert.False(show.IsPlaying);
+                Assert.Equal(1, firstSlideAgain);
+                // Unloaded, it leaves the fade texture to the ContentManager for the next load.
+                show.UnloadContent();
+                Assert.False(content.Load<Texture2D>("SpriteSheets/whiteSquare").IsDisposed);
+                content.Unload();
+            }
+        }
+
+        [Fact]
         public void SlideShowAndCreditsRunOnToTheirNextState()
         {
             using (ExampleRunner run = new ExampleRunner())
@@ -117,6 +158,10 @@ namespace DrunkLib.Tests
                 run.SwitchTo(ExampleGame.CreditsState);
                 run.Frames(10);
                 run.Screenshot("/tmp/credits.png");
+                // The title's larger font puts the smaller line under it at the title's height.
+                List<DrunkCreditsItem> lines = run.Game.Content.Load<List<DrunkCreditsItem>>("RawData/Texts/CreditsText");
+                float title = run.Game.Content.Load<SpriteFont>("Fonts/Credits").MeasureString(lines[0].Text).Y;
+                Assert.Equal(title, lines[1].Position.Y - lines[0].Position.Y, 2);
                 // Holding A speeds the lines up; the menu follows the last line. The lines pass
                 // under the black bar over the top margin (36 px at the 0.9 scale).
                 run.Pad.Press(Buttons.A);

@@ -117,6 +117,7 @@ namespace DrunkLib.Audio
                 if (StopMusicIfAlreadyInPlay || playingCue.Name != BackgroundMusic || playingCue.IsStopped)
                 {
                     this.playingCue.Stop(AudioStopOptions.Immediate);
+                    this.playingCue.Dispose();
                 }
                 else
                 {
@@ -160,7 +161,11 @@ namespace DrunkLib.Audio
         public void PlaySFX(string EffectName)
         {
             // Only one effect plays at a time; starting a new one cuts off the previous effect.
-            if (SfxCue != null) SfxCue.Stop(AudioStopOptions.Immediate);
+            if (SfxCue != null)
+            {
+                SfxCue.Stop(AudioStopOptions.Immediate);
+                SfxCue.Dispose();
+            }
             this.SfxCue = soundbank.GetCue(EffectName);
             this.SfxCue.Play();
         }

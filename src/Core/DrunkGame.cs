@@ -407,9 +407,9 @@ namespace DrunkLib.Core
             DrunkAsyncResult asyncRes = new DrunkAsyncResult();
             Thread saveRunner = new Thread(() =>
             {
-                // Saving is refused while the Guide is visible, in trial mode, or for
-                // PlayerIndex.One; all three report failure.
-                if (Guide.IsVisible || Guide.IsTrialMode || playerIdx == PlayerIndex.One)
+                // Saving is refused while the Guide is visible or in trial mode; both report
+                // failure.
+                if (Guide.IsVisible || Guide.IsTrialMode)
                 {
                     asyncRes.Completed = true;
                     asyncRes.Result = false;

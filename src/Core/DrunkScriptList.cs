@@ -120,7 +120,7 @@ namespace DrunkLib.Core
             {
                 argList.Add(allArguments.Substring(0, argSymPos));
 
-                arglength = allArguments.Length - argList[0].Length - 2;
+                arglength = allArguments.Length - argList[0].Length - 1;
 
                 var argsRemaining = allArguments.Substring(argSymPos + 1, arglength);
 
@@ -643,8 +643,9 @@ namespace DrunkLib.Core
                 return;
             }
 
-            // The handler is subscribed only after CreateSession succeeds. The same handler is
-            // added again on every successful host call.
+            // The handler is subscribed only after CreateSession succeeds, once however often the
+            // player hosts.
+            NetworkManager.OnCreateCompleted -= HandleOnCreateCompleted;
             NetworkManager.OnCreateCompleted += HandleOnCreateCompleted;
 
 
@@ -802,6 +803,7 @@ namespace DrunkLib.Core
 
             // The session list is built only once the search finishes. Until then the screen is
             // locked and the pad is removed at the end of this method.
+            NetworkManager.OnFindCompleted -= JoinedNetworkSessionHandler;
             NetworkManager.OnFindCompleted += JoinedNetworkSessionHandler;
 
             ContentManager content = DrunkGame.Instance.Content;

@@ -115,25 +115,10 @@ namespace DrunkLib.Core
 
         public void UnloadContent()
         {
-            // Checks null and IsDisposed so that calling this twice, or before LoadContent, does
-            // nothing.
-            if (blackHorizontalStrip != null)
-            {
-                if (!blackHorizontalStrip.IsDisposed)
-                {
-                    blackHorizontalStrip.Dispose();
-                }
-                blackHorizontalStrip = null;
-            }
-
-            if (blackVerticalStrip != null)
-            {
-                if (!blackVerticalStrip.IsDisposed)
-                {
-                    blackVerticalStrip.Dispose();
-                }
-                blackVerticalStrip = null;
-            }
+            // The strips belong to the ContentManager, which disposes them and hands them out
+            // again on the next LoadContent, so they are only let go here.
+            blackHorizontalStrip = null;
+            blackVerticalStrip = null;
         }
 
         public void DrawHorizontalsStrips()
@@ -186,8 +171,8 @@ namespace DrunkLib.Core
         public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color)
         {
             Rectangle destinationRectangle = new Rectangle((int)((short)position.X), (int)((short)position.Y),
-                                           texture.Width,
-                                           texture.Height);
+                                           sourceRectangle.HasValue ? sourceRectangle.Value.Width : texture.Width,
+                                           sourceRectangle.HasValue ? sourceRectangle.Value.Height : texture.Height);
             base.Draw(texture, AdjustPosition(destinationRectangle), sourceRectangle, color);
         }
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth)

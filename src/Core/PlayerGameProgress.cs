@@ -140,12 +140,11 @@ namespace DrunkLib.Core
         #region getlevel
         /// <summary>
         /// Returns the level for a given exp value: the first n at which gauss_serie(n) * 1000
-        /// exceeds exp. Because the counter starts at 1 and is incremented before the first test,
-        /// the smallest result is 2.
+        /// exceeds exp, so under 1000 exp is level 1.
         /// </summary>
         public int getlevel(UInt64 exp)
         {
-            int ret = 1;
+            int ret = 0;
             UInt64 help = 0;
             while (help <= exp)
             {
@@ -235,9 +234,8 @@ namespace DrunkLib.Core
             return Default(CharactersList, PlayerIndex.One);
         }
         /// <summary>
-        /// Every listed character starts locked with 0 exp and level 1. The four named characters
-        /// are then unlocked, and if any of them is missing from the list it is added with no exp
-        /// or level entry.
+        /// Every listed character starts locked with 0 exp and level 1. Those of the four named
+        /// characters that are listed are then unlocked.
         /// </summary>
         public static PlayerGameProgress Default(List<string> CharactersList, PlayerIndex pi)
         {
@@ -248,10 +246,14 @@ namespace DrunkLib.Core
                 ret.exp.Add(S, 0);
                 ret.level.Add(S, 1);
             }
-            ret.locked["Cristobal"] = false;
-            ret.locked["Gandharva"] = false;
-            ret.locked["Hurricane"] = false;
-            ret.locked["Markany"] = false;
+            if (ret.locked.ContainsKey("Cristobal"))
+                ret.locked["Cristobal"] = false;
+            if (ret.locked.ContainsKey("Gandharva"))
+                ret.locked["Gandharva"] = false;
+            if (ret.locked.ContainsKey("Hurricane"))
+                ret.locked["Hurricane"] = false;
+            if (ret.locked.ContainsKey("Markany"))
+                ret.locked["Markany"] = false;
             // Content is rebuilt so that its arrays are sized to the number of characters.
             ret.content = new content_PlayerGameProgress(CharactersList.Count);
             return ret;

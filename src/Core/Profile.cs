@@ -123,7 +123,7 @@ namespace DrunkLib.Core
             double frequency = Stopwatch.Frequency;
             foreach (Profile profile in Profiles.Values)
             {
-                DrunkGame.Instance.LoggerClient.Log(string.Format("{0,-14}{1,8:#.000}ms {2,12} {3,10:#.000}ms", new object[] { profile.Name, (1000.0 * profile.TotalTicks) / frequency, profile.Sessions, (1000.0 * profile.MaximumTicks) / frequency }));
+                DrunkGame.Instance.LoggerClient.Log(string.Format("{0,-14}{1,8:#.000}ms {2,12} {3,10:#.000}ms", new object[] { profile.Name, (1000.0 * profile.TotalTicks) / frequency / Math.Max(profile.Sessions, 1), profile.Sessions, (1000.0 * profile.MaximumTicks) / frequency }));
                 DrunkGame.Instance.LoggerClient.Log(string.Format("{0,11}{1,11}{2,11}{3,11}{4,11}", new object[] { profile.Slots[0], profile.Slots[1], profile.Slots[2], profile.Slots[3], profile.Slots[4] }));
                 if (Reset)
                 {

@@ -120,15 +120,18 @@ namespace DrunkLib.Store
         {
             IAsyncResult result = Guide.BeginShowStorageDeviceSelector(playerIdx, null, null);
             storageDevice = Guide.EndShowStorageDeviceSelector(result);
+            // No device when the selector was cancelled: nothing is saved.
+            if (storageDevice == null)
+                return;
 
-            StorageContainer container = storageDevice.OpenContainer(containerName);
+            using StorageContainer container = storageDevice.OpenContainer(containerName);
 
             string filename = Path.Combine(container.Path,
                   playerSerializedDataFileName() + ".sav");
 
-            // FileMode.Create truncates any existing save. If serialization throws, the stream and
-            // the container stay open.
-            FileStream stream = File.Open(filename, FileMode.Create);
+            // FileMode.Create truncates any existing save. The stream and the container are
+            // closed even if serialization throws.
+            using FileStream stream = File.Open(filename, FileMode.Create);
 
             XmlSerializer serializer = new XmlSerializer(typeof(PlayerData));
             serializer.Serialize(stream, playerData);
@@ -144,8 +147,12 @@ namespace DrunkLib.Store
             IAsyncResult result =
                    Guide.BeginShowStorageDeviceSelector(playerIdx, null, null);
             storageDevice = Guide.EndShowStorageDeviceSelector(result);
+            // No device when the selector was cancelled: the empty structure, as for no file.
+            if (storageDevice == null)
+                return playerData;
 
-            StorageContainer container = storageDevice.OpenContainer(containerName);
+            // Closed on every return, and if reading throws.
+            using StorageContainer container = storageDevice.OpenContainer(containerName);
 
             // The caller supplies the file name here, while SaveData always uses the fixed name,
             // so loading a save requires passing that same name.
@@ -157,7 +164,7 @@ namespace DrunkLib.Store
                 return playerData;
 
             // Open the file.
-            FileStream stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
+            using FileStream stream = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Read);
 
             // read from the saved file and convert the data into a new
             // PlayerData structure to store the data

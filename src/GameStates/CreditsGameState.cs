@@ -140,15 +140,16 @@ namespace DrunkLib.GameStates
                 AccSpeed = -80;
             }
 
+            // The heights of the lines already visible this frame, each in its own font.
+            float visibleHeight = 0f;
             for(ushort i = 0; i < CreditsList.Count; i ++)
             {
                 if(CreditsList[i].Passed == false)
                 {
                     SpriteFont font = CreditsDictionary[CreditsList[i].FontName];
-                    // The offset is the line height times the number of lines already visible this
-                    // frame. A new line is pushed down by this amount so it does not overlap the
-                    // ones above it.
-                    float offset = font.MeasureString(CreditsList[i].Text).Y*DrawCounter;
+                    // The offset is the height of the lines already visible this frame. A new
+                    // line is pushed down by this amount so it does not overlap the ones above it.
+                    float offset = visibleHeight;
 
                     float speed = AccSpeed*(float)gameTime.ElapsedGameTime.TotalSeconds;
 
@@ -164,6 +165,7 @@ namespace DrunkLib.GameStates
                             CreditsList[i].IsDrawEnabled = true;
                         }
                         DrawCounter += 1;
+                        visibleHeight += font.MeasureString(CreditsList[i].Text).Y;
                     }
 
                     if (CreditsList[i].Position.Y <= EndPos)

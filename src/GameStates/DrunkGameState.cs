@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -266,12 +267,11 @@ namespace DrunkLib.GameStates
         }
 
         /// <summary>
-        /// This removes by the object's Name. An object stored under a suffixed key cannot be
-        /// removed this way.
+        /// This removes the object under whichever key it is stored, suffixed or not.
         /// </summary>
         public void RemoveGameObject(Drunk2DGameObject gameObject)
         {
-            RemoveGameObject(gameObject.Name);
+            RemoveGameObject(GameObjectMap.FirstOrDefault(pair => pair.Value == gameObject).Key ?? gameObject.Name);
         }
 
         /// <summary>

@@ -281,13 +281,14 @@ namespace DrunkLib.GameStates
             
             bool isstateunloaded = false;
             bool isstateloaded = false;
-            // Hides the pause menu and drops its event handlers before the outgoing state loses
-            // focus.
+            // Hides the pause menu and drops its event handlers and controlling players before the
+            // outgoing state loses focus.
             if (OSDGameState.IsActive)
             {
                     OSDGameState.IsActive = false;
                     if (OSDGameState.IsEventsRegistered)
                     { OSDGameState.UnregisterEvents(); }
+                    OSDGameState.MenuScreenManager.Menu.ControllingPlayerList.Clear();
             }
             foreach (DrunkGameState gs in m_DrunkGameStatesList)
             {
@@ -545,9 +546,10 @@ namespace DrunkLib.GameStates
             { // in case of the menu state is set to loaded earlier.
                 if (m_DrunkGameStatesList[i].StateName == LangResource.OSDMenuName)
                 {
-                    // Removing at i shifts the next state into slot i, and continue then
-                    // increments past it, so that state is not checked in this pass.
+                    // Removing at i shifts the next state into slot i, so i steps back for the
+                    // loop to check that state next.
                     m_DrunkGameStatesList.Remove(m_DrunkGameStatesList[i]);
+                    i--;
                     continue;
                 }
                 if (m_DrunkGameStatesList[i].IsActive || PreloadAllStateContents)

@@ -74,8 +74,9 @@ namespace DrunkLib.GameStates
 
         private void SwitchState()
         {
-            // With no target set, the title screen stays.
-            if (!string.IsNullOrEmpty(NextGameState))
+            // With no target set, the title screen stays; a switch already under way is not
+            // asked for again.
+            if (!string.IsNullOrEmpty(NextGameState) && !DrunkGame.Instance.DrunkGameStateManager.isSwitchingState)
             {
                 DrunkGame.Instance.SoundManager.PlaySFX("LeftUpButtonClicked");
                 string p = string.Empty;

@@ -79,8 +79,8 @@ namespace DrunkLib.Graphics2D
             LoopCount = originalInstance.LoopCount;
             IsReverseAnim = originalInstance.IsReverseAnim;
             HoldAnimation = originalInstance.HoldAnimation;
-            OnFrameValues = originalInstance.OnFrameValues;
-            ScriptList = originalInstance.ScriptList;
+            OnFrameValues = new List<UInt16>(originalInstance.OnFrameValues);
+            ScriptList = new List<Script>(originalInstance.ScriptList);
             Pulsate = originalInstance.Pulsate;
             PulsationIntensity = originalInstance.PulsationIntensity;
             // Copies Scale into the base scale so a copy pulses around the same size as the
@@ -472,12 +472,9 @@ namespace DrunkLib.Graphics2D
         {
             // Content that was never loaded has nothing to dispose.
             if (!IsLoaded) return;
-            if (FramesList != null)
-            {
-                if (!FramesList.IsDisposed)
-                    FramesList.Dispose();
-                FramesList = null;
-            }
+            // The texture belongs to the ContentManager, which may hand it to other animations and
+            // to the next LoadContent, so it is only let go here.
+            FramesList = null;
             ScriptList.Clear();
             // The frame trigger list is emptied too, so reloading does not bring back frame events
             // unless they are read again.
@@ -527,10 +524,9 @@ namespace DrunkLib.Graphics2D
             // marks that it is done.
             if (CenterOrigin && !mTmpSkipOutScreenCheck)
             {
-                // Assumes a single horizontal strip: for example a 512 px wide sheet with 8 frames
-                // gives an origin X of 32.
-                mCenterOrigin.X = FramesList.Width / FramesCount / 2;
-                mCenterOrigin.Y = FramesList.Height / 2;
+                // The centre of one frame: for example a 64 x 32 frame gives an origin of (32, 16).
+                mCenterOrigin.X = (int)FrameSize.X / 2;
+                mCenterOrigin.Y = (int)FrameSize.Y / 2;
                 mTmpSkipOutScreenCheck = true;
             }
             DrunkGame.Instance.SpriteBatch.Draw(FramesList, Position, mDestinationRect, DefaultColor, Rotation, mCenterOrigin, Scale, Effects, LayerDepth);
@@ -543,9 +539,8 @@ namespace DrunkLib.Graphics2D
         /// <param name="gameTime"></param>
         public override void Update(ref GameTime gameTime)
         {
-            // Milliseconds is only the millisecond component of the elapsed span, so
             // FramesDuration and StillDuration are in milliseconds.
-            mTimeSinceLastFrame += gameTime.ElapsedGameTime.Milliseconds;
+            mTimeSinceLastFrame += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             float duration = 0f;
             // Movement is in pixels per second, scaled by the elapsed seconds.
             if (Speed != Vector2.Zero)
@@ -592,7 +587,7 @@ namespace DrunkLib.Graphics2D
                         }
                     }
                     //Check negatives
-                    else
+                    else if (Speed.Y < 0)
                     {
                         if (newPosition.Y <= StopOnPos.Y)
                         {
@@ -609,7 +604,7 @@ namespace DrunkLib.Graphics2D
                         }
                     }
                     //negatives
-                    else
+                    else if (Speed.X < 0)
                     {
                         if (newPosition.X <= StopOnPos.X)
                         {

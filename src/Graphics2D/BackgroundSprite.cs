@@ -198,11 +198,9 @@ namespace DrunkLib.Graphics2D
             if (!IsLoaded)
                 return;
 
-            // Disposes the texture although it came from the ContentManager, which also tracks it.
-            if (mBackgroundTexture != null && !mBackgroundTexture.IsDisposed)
-            {
-                mBackgroundTexture.Dispose();
-            }
+            // The texture belongs to the ContentManager, which may hand it to other sprites and to
+            // the next LoadContent, so it is only let go here.
+            mBackgroundTexture = null;
             base.UnloadContent();
         }
         

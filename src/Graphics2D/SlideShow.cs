@@ -196,12 +196,9 @@ namespace DrunkLib.Graphics2D
 				return;
 			
 			SlideList.Clear ();
-			if (fadeTexture != null) {
-				if (!fadeTexture.IsDisposed) {
-					fadeTexture.Dispose ();
-				}
-				fadeTexture = null;
-			}
+			// The texture belongs to the ContentManager, which hands it out again on the next
+			// LoadContent, so it is only let go here.
+			fadeTexture = null;
 			ResetIsLoaded (false);
 		}
 
@@ -215,7 +212,9 @@ namespace DrunkLib.Graphics2D
 				return;
 
 			ResetIsPlaying (true);
-			loopCounter++;
+			// A resume after Pause is the same pass; only a start after Stop begins the first.
+			if (loopCounter == 0)
+				loopCounter++;
 			if (transitionAlpha == 0)
 				FadeIn ();
 			if (currentSlide == 0 && !SlideList [0].IsDrawEnabled)
@@ -315,9 +314,7 @@ namespace DrunkLib.Graphics2D
 		public void Update (ref GameTime gameTime)
 		{
 			if (IsPlaying) {
-				// Only the millisecond component of the elapsed time is added, so a frame of one
-				// second or longer is undercounted.
-				currentSlideTime += (float)gameTime.ElapsedGameTime.Milliseconds;
+				currentSlideTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 			}
 
 			bool isSlideEnded = currentSlideTime >= SlideDuration;
@@ -325,8 +322,7 @@ namespace DrunkLib.Graphics2D
 			bool fadingOut = IsFadingOut;
 
 			// Advances only when not fading. With UseSfxDuration set, a slide that has a sound
-			// waits for that cue to finish. A slide without a sound waits indefinitely while any
-			// cue exists.
+			// waits for that cue to finish; a slide without a sound goes on at its duration.
 			if ((isSlideEnded || fadingOut) && !fadingIn && !fadingOut) {
 				Cue c = DrunkGame.Instance.SoundManager.SfxCue;
 				if (c == null) {
@@ -337,6 +333,8 @@ namespace DrunkLib.Graphics2D
 							if (!c.IsPlaying) {
 								SkipCurrentSlide ();
 							}
+						} else {
+							SkipCurrentSlide ();
 						}
 					} else {
 						SkipCurrentSlide ();

@@ -226,10 +226,8 @@ namespace DrunkLib.Input
 			{
 				if (!pad.ContainsKey(button))
 					pad[button] = 0;
-				// ElapsedGameTime.Milliseconds is only the millisecond component of the TimeSpan.
-				// A frame of 1.2 s would add 200 here, not 1200.
 				if (gamePadState.IsButtonDown(button))
-					pad[button] += gameTime.ElapsedGameTime.Milliseconds;
+					pad[button] += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
 				// A click is a release that comes after a hold of at most 400 ms. For example, at
 				// about 16 ms per frame the button must be released within roughly 25 frames; a
 				// longer hold is ignored and its counter is simply reset.
@@ -312,9 +310,7 @@ namespace DrunkLib.Input
             List<PlayerIndex> tmpPads = new List<PlayerIndex>();
             foreach (KeyValuePair<PlayerIndex, RumblingPad> rumblingPad in rumblingPads)
             {
-                // The same millisecond-component addition as the button timers, so frames of a
-                // second or more are undercounted.
-                rumblingPad.Value.ElapsedVibrationTime += gameTime.ElapsedGameTime.Milliseconds;
+                rumblingPad.Value.ElapsedVibrationTime += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 if (rumblingPad.Value.ElapsedVibrationTime > rumblingPad.Value.VibrationTime)
                 {

@@ -271,10 +271,10 @@ namespace DrunkLib.Menu
                     {
                         if (playerIndexAsset.ContainsKey(index))
                         {
-                            // The origin comes from the shared texture, not the overlay, so both
-                            // line up at the same centre. This needs asset to be non-null whenever
-                            // a player overlay exists.
-                            origin = new Vector2(asset.Width / 2, asset.Height / 2);
+                            // The origin comes from the shared texture, so both line up at the
+                            // same centre; without one, from the overlay itself.
+                            Texture2D originAsset = asset ?? playerIndexAsset[index];
+                            origin = new Vector2(originAsset.Width / 2, originAsset.Height / 2);
                             // Layer depth 0.085 is below the button's 0.09, which places the
                             // overlay on the other side of the button texture in depth sorting.
                             DrunkGame.Instance.SpriteBatch.Draw(playerIndexAsset[index], this.Position, null, this.Color, 0, origin, this.Scale, SpriteEffects.None, 0.085f);

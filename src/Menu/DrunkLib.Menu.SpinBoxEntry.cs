@@ -264,6 +264,7 @@ namespace DrunkLib.Menu
                     if (needReaffection)
                     {
                         ParentMenuScreen.Pulsate = true;
+                        needReaffection = false;
                     }
                     ParentMenuScreen.SelectedColor = initialTextColor;
                     DrunkGame.Instance.InputHandler.OnButtonClicked += ParentMenuScreen.OnButtonClicked;
@@ -349,10 +350,8 @@ namespace DrunkLib.Menu
         {
             if (this.arrowTexture != null)
             {
-                // The texture came from the shared ContentManager, so it is checked before
-                // disposing and the reference is dropped.
-                if(!this.arrowTexture.IsDisposed)
-                    this.arrowTexture.Dispose();
+                // The texture belongs to the shared ContentManager, which may hand it to other
+                // entries and to the next LoadContent, so the reference is only dropped.
                 this.arrowTexture = null;
             }
             base.UnloadContent();

@@ -266,6 +266,7 @@ namespace DrunkLib.Menu
 					if (wasPulsating)
 					{
 						ParentMenuScreen.Pulsate = true;
+						wasPulsating = false;
 					}
 					ParentMenuScreen.SelectedColor = previousSelectedColor;
 					// These re-attachments must mirror the detachments made on A exactly.

@@ -412,7 +412,8 @@ namespace DrunkLib.Menu
 			visible = true;
 			isRegisteredEvents = false;
 			group = string.Empty;
-			suppressEventRegistration = true;
+			// Built in code, with no content to read first, so Visible registers at once.
+			suppressEventRegistration = false;
 			enabled = true;
 			name = string.Empty;
 			selectingPlayer = new List<PlayerIndex>();
@@ -550,6 +551,8 @@ namespace DrunkLib.Menu
         /// </summary>
 		public virtual void UnloadContent()
 		{
+			// The handlers go first: with the list emptied they could not be found again.
+			UnregisterEvents();
 			ScriptList.Clear();
 		}
 

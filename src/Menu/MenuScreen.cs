@@ -748,7 +748,9 @@ namespace DrunkLib.Menu
                 if (this.ScriptList[i].EventName == eventName &&
                     this.ScriptList[i].Action == Action)
                 {
+                    // The next script moves into slot i, so i steps back to check it too.
                     this.ScriptList.RemoveAt(i);
+                    i--;
                 }
             }
         }

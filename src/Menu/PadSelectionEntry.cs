@@ -289,20 +289,31 @@ namespace DrunkLib.Menu
                 bool isConnected = (GamePad.GetState((PlayerIndex)i).IsConnected
                     && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad) ? true : false;
 
-                // A side pad that disconnects is moved back to the center, but its side count and
-                // its selectedPlayers entry stay as they were.
+                // A side pad that disconnects leaves its side as if pushed back to the center: the
+                // side's count, its selectedPlayers entry and the side's confirmation go.
                 if (this.padsPositions[(PlayerIndex)i] != PadPosition.Center
                     && !isConnected)
+                {
+                    if (this.padsPositions[(PlayerIndex)i] == PadPosition.Left)
+                    {
+                        this.numLeftDevices--;
+                        this.demandSwitchToLeftSide = false;
+                    }
+                    else
+                    {
+                        this.numRightDevices--;
+                        this.demandSwitchToRightSide = false;
+                    }
+                    this.selectedPlayers.Remove((PlayerIndex)i);
                     this.padsPositions[(PlayerIndex)i] = PadPosition.Center;
+                }
             }
 
             // if all pads for both sides are ready then demand a next screen switch with a given delay
             if (this.demandSwitchToLeftSide && this.demandSwitchToRightSide
                 && !this.ready)
             {
-                // Only the millisecond part of the elapsed time is added, so a frame of 1.25 s
-                // adds 250, not 1250.
-                this.timer += gameTime.ElapsedGameTime.Milliseconds;
+                this.timer += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (this.timer >= this.NextScreenDelayTime)
                 {
                     this.ready = true;
@@ -310,6 +321,9 @@ namespace DrunkLib.Menu
                     this.timer = 0f;
                 }
             }
+            else
+                // A side that leaves during the countdown restarts it from the full delay.
+                this.timer = 0f;
             if (this.ready)
             {
                 // The flags are reset before the switch, so once the ready frame has passed this

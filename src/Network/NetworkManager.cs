@@ -554,9 +554,8 @@ namespace DrunkLib.Network
                 {
                     foreach (AvailableNetworkSession ans in avail)
                     {
-                        // Add throws ArgumentException on a repeated host gamertag, and that is
-                        // not a NetworkException, so it is not caught here.
-                        AvailableNetSessions.Add(ans.HostGamertag, ans);
+                        // One entry per host gamertag: a repeated one keeps the last session found.
+                        AvailableNetSessions[ans.HostGamertag] = ans;
                     }
                 }
             }

@@ -6,14 +6,14 @@ using System;
 namespace DrunkLib.Util
 {
     /// <summary>
-    /// XML helpers; an exception thrown during serialization leaves the stream open.
+    /// XML helpers; the stream is closed even when (de)serialization throws.
     /// </summary>
     public static class BaseSerializator
     {
         public static void SerializeXML(string path, object objToSerialize)
         {
             // FileMode.Create overwrites any existing file.
-            FileStream fs = File.Open(path, FileMode.Create);
+            using FileStream fs = File.Open(path, FileMode.Create);
             XmlSerializer xs = new XmlSerializer(objToSerialize.GetType());
             xs.Serialize(fs, objToSerialize);
             fs.Close();
@@ -25,7 +25,7 @@ namespace DrunkLib.Util
         public static object DeserializeXML(string path, Type t)
         {
             XmlSerializer xs = new XmlSerializer(t);
-            Stream s = File.Open(path, FileMode.Open);
+            using Stream s = File.Open(path, FileMode.Open);
 
             object obj = xs.Deserialize(s);
 

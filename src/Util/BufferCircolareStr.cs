@@ -96,7 +96,7 @@ namespace DrunkLib.Util
                         }
 
                         // cerca la fine...se la trova
-                        if (currentWord.IndexOf("|") > -1)
+                        if (currentWord.IndexOf("|", 1) > -1)
                             disable_size_param = false;
 
                         continue;
@@ -115,7 +115,8 @@ namespace DrunkLib.Util
 					{
 						// A single word longer than maxLength still takes a line of its own
 						// without being cut.
-						lines.Add(local);
+						if (local != string.Empty)
+							lines.Add(local);
 						local = currentWord;
 						currLength = currentWord.Length;
 

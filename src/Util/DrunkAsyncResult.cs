@@ -103,13 +103,12 @@ namespace DrunkLib.Util
             {
                 lock (locker)
                 {
-                    // A handle created after Complete starts already set; one created after Fail
-                    // starts unset.
+                    // A handle created after Complete or Fail starts already set.
                     if (wait_handle == null)
                     {
                         wait_handle = new ManualResetEvent(false);
 
-                        if (completed)
+                        if (completed || failed)
                         {
                             wait_handle.Set();
                         }
