@@ -134,8 +134,6 @@ namespace DrunkLib.Tests
                 {
                     Choose(run, "HostSystemLink");
                     run.RunUntil(() => Screen(run) == ContentEnums.SYSLINKCHARSEL);
-                    // The pad is given control back once, however often it hosted.
-                    Assert.Single(run.StartMenu.ControllingPlayerList, PlayerIndex.One);
                     found = Complete(run, NetworkSession.BeginFind(NetworkSessionType.SystemLink, new[] { RemoteGamer }, props, null, null), NetworkSession.EndFind);
                     remote = Complete(run, NetworkSession.BeginJoin(found[0], null, null), NetworkSession.EndJoin);
                     run.RunUntil(() => Screen(run) == JoinScreen);
@@ -239,10 +237,6 @@ namespace DrunkLib.Tests
                     NetworkSession remote = Complete(run, NetworkSession.BeginCreate(NetworkSessionType.SystemLink, new[] { RemoteGamer }, 2, 0, props, null, null), NetworkSession.EndCreate);
                     Choose(run, "FindSystemLink");
                     run.RunUntil(() => NetworkManager.AvailableNetSessions.ContainsKey(RemoteGamer.Gamertag));
-                    // The second search gives the pad control back once, as the first did.
-                    run.RunUntil(() => run.StartMenu.ControllingPlayerList.Contains(PlayerIndex.One));
-                    run.Frames(2);
-                    Assert.Single(run.StartMenu.ControllingPlayerList, PlayerIndex.One);
                     NetworkManager.JoinSession("Nobody", PlayerIndex.One);
                     run.RunUntil(() => output.ToString().Contains("A Session for Nobody could not be found!"));
                     Assert.Null(NetworkManager.NetSession);

@@ -643,9 +643,8 @@ namespace DrunkLib.Core
                 return;
             }
 
-            // The handler is subscribed only after CreateSession succeeds, once however often the
-            // player hosts.
-            NetworkManager.OnCreateCompleted -= HandleOnCreateCompleted;
+            // The handler is subscribed only after CreateSession succeeds. The same handler is
+            // added again on every successful host call.
             NetworkManager.OnCreateCompleted += HandleOnCreateCompleted;
 
 
@@ -803,7 +802,6 @@ namespace DrunkLib.Core
 
             // The session list is built only once the search finishes. Until then the screen is
             // locked and the pad is removed at the end of this method.
-            NetworkManager.OnFindCompleted -= JoinedNetworkSessionHandler;
             NetworkManager.OnFindCompleted += JoinedNetworkSessionHandler;
 
             ContentManager content = DrunkGame.Instance.Content;
