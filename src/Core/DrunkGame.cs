@@ -370,7 +370,7 @@ namespace DrunkLib.Core
             if (ShowFPS || ShowConsole)
             {
                 // Calculate FPS and show it on the screen.
-                tGameElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
+                tGameElapsedTime += (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (tGameElapsedTime > 80)
                 {
                     float seconds = (float)gameTime.ElapsedGameTime.TotalSeconds;

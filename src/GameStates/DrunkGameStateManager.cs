@@ -630,7 +630,7 @@ namespace DrunkLib.GameStates
             {
                 // Phase one fades in steps; phase two waits m_DelayTimer ms on the opaque screen,
                 // then switches.
-                m_TimerElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
+                m_TimerElapsedTime += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (!m_UnLoadState)
                 {
                     // Steps wait for at least 10 ms of game time, then the accumulator resets

@@ -200,21 +200,11 @@ namespace DrunkLib.Menu
         {
             base.UnloadContent();
 
-            // Only the two shared textures are disposed here; the per-player textures stay in
-            // their dictionaries until the next LoadContent clears them.
-            if (this.selectedAsset != null)
-            {
-                if (!this.selectedAsset.IsDisposed)
-                    this.selectedAsset.Dispose();
-                this.selectedAsset = null;
-            }
-
-            if (this.unselectedAsset != null)
-            {
-                if (!this.unselectedAsset.IsDisposed)
-                    this.unselectedAsset.Dispose();
-                this.unselectedAsset = null;
-            }
+            // The two shared textures belong to the ContentManager, which may hand them to other
+            // entries and to the next LoadContent, so they are only let go here; the per-player
+            // textures stay in their dictionaries until the next LoadContent clears them.
+            this.selectedAsset = null;
+            this.unselectedAsset = null;
         }
 
         /// <summary>
