@@ -54,7 +54,7 @@ namespace DrunkLib.Tests
             Assert.True(p.win_multiplayer("Alien"));
             Assert.True(p.win_systemlink("Alien"));
             Assert.Equal(1200, p.exp["Alien"]);
-            // One level-up message only: the level was stored by the first win.
+            // One level-up message only, at 1000 exp: the level was stored by that win.
             Assert.Equal(before + 1, DrunkHelper.msgcount());
             Assert.True(p.win_xboxlive("Ninja", 5, 3));
             Assert.Equal(3000, p.exp["Ninja"]);

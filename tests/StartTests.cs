@@ -122,6 +122,7 @@ namespace DrunkLib.Tests
                 show.SoundEffectsList.Clear();
                 show.LoadContent(ref content);
                 run.Game.SoundManager.PlaySFX("SlideSound");
+                // A pause and a resume stay in the first pass.
                 show.Play();
                 show.Pause();
                 show.Play();

@@ -322,8 +322,10 @@ namespace DrunkLib.Menu
                 }
             }
             else
+            {
                 // A side that leaves during the countdown restarts it from the full delay.
                 this.timer = 0f;
+            }
             if (this.ready)
             {
                 // The flags are reset before the switch, so once the ready frame has passed this

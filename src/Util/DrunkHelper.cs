@@ -53,8 +53,8 @@ namespace DrunkLib.Util
         public static Vector2 ToVector2(string s)
         {       
             string[] xy = s.Split(new[] { ' ', ',', ':' }, StringSplitOptions.RemoveEmptyEntries);
-            // Separators are space, comma or colon, also together as in "1, 2", parsed with en-US culture so "." is the
-            // decimal point. Example: "1.5,2" gives (1.5, 2).
+            // Separators are space, comma or colon, also together as in "1, 2", parsed with en-US
+            // culture so "." is the decimal point. Example: "1.5,2" gives (1.5, 2).
             return new Vector2(float.Parse(xy[0], new System.Globalization.CultureInfo("en-US")), float.Parse(xy[1], new System.Globalization.CultureInfo("en-US")));
         }
         #endregion
