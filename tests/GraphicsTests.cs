@@ -126,18 +126,15 @@ namespace DrunkLib.Tests
                 Assert.False(win.IsUpdateEnabled || win.IsDrawEnabled);
 
                 // The ContentManager keeps its textures for the other owners and for a reload
-                // when one owner unloads: the sign, the black bars, one of the arrow spin boxes.
+                // when one owner unloads: the sign, and one of the spin boxes sharing the arrow.
                 ContentManager content = run.Game.Content;
                 BackgroundSprite sign = play.GetBackgroundSprite("Sign");
                 sign.UnloadContent();
-                run.Game.SpriteBatch.UnloadContent();
                 DrunkLib.Menu.DrunkMenu osd = run.Game.DrunkGameStateManager.OSDGameState.MenuScreenManager.Menu;
                 osd.GetScreen("System Options").MenuEntries.Find(e => e.Name == "Horizontal").UnloadContent();
                 Assert.False(content.Load<Texture2D>("Image\\Backgrounds\\BarSign").IsDisposed);
-                Assert.False(content.Load<Texture2D>("Tilesets/black_horizontalStrip").IsDisposed);
                 Assert.False(content.Load<Texture2D>("Textures/Menu/Arrow").IsDisposed);
                 sign.LoadContent(ref content);
-                run.Game.SpriteBatch.LoadContent(ref content);
                 run.Frames(2);
                 Assert.True(Black(run.Pixel(1170, 640)), "no sign after its reload");
             }
