@@ -420,24 +420,27 @@ namespace DrunkLib.Core
                 NetworkManagerResult NetworkManagerRes;
                 NetworkManagerResult StorageManagerRes;
 
-                if (Container.ContainsKey(playerIdx))
-                    StorageManagerRes = new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
-                else
-                    StorageManagerRes = DrunkLib.Store.StorageManager.ShowSelector(playerIdx, out storageContainerMap);
+                lock (Container)
+                {
+                    if (Container.ContainsKey(playerIdx))
+                        StorageManagerRes = new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
+                    else
+                        StorageManagerRes = DrunkLib.Store.StorageManager.ShowSelector(playerIdx, out storageContainerMap);
                 
-                if (StorageManagerRes.Result)
-                {
-                    NetworkManagerRes = DrunkLib.Store.StorageManager.Save(playerIdx, storageContainerMap[playerIdx]);
-                    // The container is dropped after each save, so the next save or load shows the
-                    // selector again.
-                    storageContainerMap.Remove(playerIdx);
-                }                
-                else
-                {
-                    asyncRes.Completed = true;
-                    asyncRes.Result = false;
-                    asyncRes.CompletedSynchronously = false;
-                    return;
+                    if (StorageManagerRes.Result)
+                    {
+                        NetworkManagerRes = DrunkLib.Store.StorageManager.Save(playerIdx, storageContainerMap[playerIdx]);
+                        // The container is dropped after each save, so the next save or load shows the
+                        // selector again.
+                        storageContainerMap.Remove(playerIdx);
+                    }                
+                    else
+                    {
+                        asyncRes.Completed = true;
+                        asyncRes.Result = false;
+                        asyncRes.CompletedSynchronously = false;
+                        return;
+                    }
                 }
 
                 // A null storage result counts as failure, the same as an explicit false.
@@ -477,22 +480,25 @@ namespace DrunkLib.Core
                 }
                 NetworkManagerResult NetworkManagerRes;
                 NetworkManagerResult StorageManagerRes;
-                if (!Container.ContainsKey(playerIdx))
-                    StorageManagerRes = DrunkLib.Store.StorageManager.ShowSelector(playerIdx, out storageContainerMap);
-                else
-                    StorageManagerRes = new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
+                lock (Container)
+                {
+                    if (!Container.ContainsKey(playerIdx))
+                        StorageManagerRes = DrunkLib.Store.StorageManager.ShowSelector(playerIdx, out storageContainerMap);
+                    else
+                        StorageManagerRes = new NetworkManagerResult(true, NetworkManagerResult.NetworkManagerError.Success);
 
-                if (StorageManagerRes.Result)
-                {
-                    NetworkManagerRes = DrunkLib.Store.StorageManager.Load(playerIdx, storageContainerMap[playerIdx]);
-                    storageContainerMap.Remove(playerIdx);                    
-                }
-                else
-                {
-                    asyncRes.Completed = true;
-                    asyncRes.Result = false;
-                    asyncRes.CompletedSynchronously = false;
-                    return;
+                    if (StorageManagerRes.Result)
+                    {
+                        NetworkManagerRes = DrunkLib.Store.StorageManager.Load(playerIdx, storageContainerMap[playerIdx]);
+                        storageContainerMap.Remove(playerIdx);                    
+                    }
+                    else
+                    {
+                        asyncRes.Completed = true;
+                        asyncRes.Result = false;
+                        asyncRes.CompletedSynchronously = false;
+                        return;
+                    }
                 }
 
                 if (NetworkManagerRes == null || NetworkManagerRes.Result == false)
