@@ -14,8 +14,8 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Jobs 11 and 12 (the Play state's level, sprites, animations and player), the animation
-    /// update rules, and jobs 21 and 22 (profiler, shop items, enum values, events by name).
+    /// The Play state's level, sprites, animations and player, the animation update rules, the
+    /// profiler, shop items, enum values and events by name.
     /// </summary>
     [Collection("Game")]
     public class GraphicsTests

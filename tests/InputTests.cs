@@ -10,7 +10,7 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Job 13 (input) through the example's input handler, with the virtual pad and SDL key events.
+    /// Input through the example's input handler, with the virtual pad and SDL key events.
     /// </summary>
     [Collection("Game")]
     public class InputTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Jobs 4 (menus), 5 (value entries), 6 (character selection) and 7 (in-game menu), driven
+    /// Menus, value entries, character selection and the in-game menu, driven
     /// through the example's start menu and OSD menu with the pad.
     /// </summary>
     [Collection("Game")]

@@ -16,7 +16,7 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Job 18: the example's network menu against the in-process Net stand-in; the test plays the
+    /// The example's network menu against the in-process Net stand-in; the test plays the
     /// other console on the link ("Remote", pad two's profile).
     /// </summary>
     [Collection("Game")]

@@ -15,8 +15,8 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Save and load (job 16) with the title's full-game path (job 3), message boxes (job 19) and
-    /// the screen settings (job 20; the sound volumes' XML is in SoundTests), in the running example.
+    /// Save and load with the title's full-game path, message boxes and the screen settings (the
+    /// sound volumes' XML is in SoundTests), in the running example.
     /// </summary>
     [Collection("Game")]
     public class SaveLoadTests

@@ -12,8 +12,8 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Jobs 14 (music, effects, category volumes, volumes as XML) and 15 (3D sound at a moving
-    /// emitter), and the sound manager's same-cue rule.
+    /// Music, effects, category volumes, volumes as XML and 3D sound at a moving emitter, and the
+    /// sound manager's same-cue rule.
     /// </summary>
     [Collection("Game")]
     public class SoundTests

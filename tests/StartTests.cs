@@ -14,7 +14,8 @@ using Xunit;
 namespace DrunkLib.Tests
 {
     /// <summary>
-    /// Jobs 1, 2, 3 (trial), 8, 9 and 10, driven through the example with the pad.
+    /// Start and frame, state switching, the title screen (trial), slide show, credits, promo and
+    /// purchase, driven through the example with the pad.
     /// </summary>
     [Collection("Game")]
     public class StartTests
