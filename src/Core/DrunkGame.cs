@@ -417,7 +417,7 @@ namespace DrunkLib.Core
                     return;
                 }
 
-                NetworkManagerResult NetworkManagerRes;
+                NetworkManagerResult saveRes;
                 NetworkManagerResult StorageManagerRes;
 
                 lock (Container)
@@ -429,7 +429,7 @@ namespace DrunkLib.Core
                 
                     if (StorageManagerRes.Result)
                     {
-                        NetworkManagerRes = DrunkLib.Store.StorageManager.Save(playerIdx, storageContainerMap[playerIdx]);
+                        saveRes = DrunkLib.Store.StorageManager.Save(playerIdx, storageContainerMap[playerIdx]);
                         // The container is dropped after each save, so the next save or load shows the
                         // selector again.
                         storageContainerMap.Remove(playerIdx);
@@ -444,7 +444,7 @@ namespace DrunkLib.Core
                 }
 
                 // A null storage result counts as failure, the same as an explicit false.
-                if (NetworkManagerRes == null || NetworkManagerRes.Result == false)
+                if (saveRes == null || saveRes.Result == false)
                 {
                     asyncRes.Completed = true;
                     asyncRes.Result = false;
@@ -478,7 +478,7 @@ namespace DrunkLib.Core
                     asyncRes.CompletedSynchronously = false;
                     return;
                 }
-                NetworkManagerResult NetworkManagerRes;
+                NetworkManagerResult loadRes;
                 NetworkManagerResult StorageManagerRes;
                 lock (Container)
                 {
@@ -489,7 +489,7 @@ namespace DrunkLib.Core
 
                     if (StorageManagerRes.Result)
                     {
-                        NetworkManagerRes = DrunkLib.Store.StorageManager.Load(playerIdx, storageContainerMap[playerIdx]);
+                        loadRes = DrunkLib.Store.StorageManager.Load(playerIdx, storageContainerMap[playerIdx]);
                         storageContainerMap.Remove(playerIdx);                    
                     }
                     else
@@ -501,7 +501,7 @@ namespace DrunkLib.Core
                     }
                 }
 
-                if (NetworkManagerRes == null || NetworkManagerRes.Result == false)
+                if (loadRes == null || loadRes.Result == false)
                 {
                     asyncRes.Completed = true;
                     asyncRes.Result = false;

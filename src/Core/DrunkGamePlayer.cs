@@ -15,11 +15,11 @@ namespace DrunkLib.Core
         #region Fields
         PlayerIndex mPlayerIndex;
         InputManager mInputHandler;
-        Texture2D mGamerTag;
+        Texture2D mGamerTagImg;
         Character2D mCharacter;
         string mCharacterName;
         bool mIsGuest;
-        Vector2 mGamerTagImg;
+        Vector2 mGamerTagImgPos;
         Vector2 mGamerTagPos;
         bool mDrawGamerTag;
         #endregion
@@ -66,8 +66,8 @@ namespace DrunkLib.Core
         /// </summary>
         public Texture2D GamerTagImg
         {
-            get { return mGamerTag; }
-            set { mGamerTag = value; }
+            get { return mGamerTagImg; }
+            set { mGamerTagImg = value; }
         }
 
         /// <summary>
@@ -102,8 +102,8 @@ namespace DrunkLib.Core
         /// </summary>
         public Vector2 GamerTagImgPos
         {
-            get { return mGamerTagImg; }
-            set { mGamerTagImg = value; }
+            get { return mGamerTagImgPos; }
+            set { mGamerTagImgPos = value; }
         }
 
         /// <summary>

@@ -884,10 +884,10 @@ namespace DrunkLib.Core
             else
                 menuScreen += "ONLINECHARSEL";
 
-            if ((NetworkSessionType)e.Gamer.Session.SessionType == NetworkSessionType.SystemLink)
+            if (e.Gamer.Session.SessionType == NetworkSessionType.SystemLink)
                 menuScreen += "_RANKED";
 
-            if ((NetworkSessionType)e.Gamer.Session.SessionType == NetworkSessionType.PlayerMatch)
+            if (e.Gamer.Session.SessionType == NetworkSessionType.PlayerMatch)
                 menuScreen += "_PLAYERMATCH";
 
             //Change starting playermenu
@@ -905,8 +905,8 @@ namespace DrunkLib.Core
             {
                 //forcibly performs transition
                 string nextStateName = ContentEnums.STARTMENU;
-                string bkREs = string.Empty;
-                DrunkGame.Instance.DrunkGameStateManager.SwitchState(ref nextStateName, ref bkREs);
+                string stateParams = string.Empty;
+                DrunkGame.Instance.DrunkGameStateManager.SwitchState(ref nextStateName, ref stateParams);
 
                 return;
             }
@@ -1005,7 +1005,7 @@ namespace DrunkLib.Core
             if (mScreen == null && mEntry == null)
                 return;
 
-            List<MenuEntry> menuEntries = new List<MenuEntry>();
+            List<MenuEntry> menuEntries;
 
             if(mScreen != null)
                 menuEntries = mScreen.MenuEntries;
@@ -1227,7 +1227,7 @@ namespace DrunkLib.Core
             if (meItem == null && msItem == null)
                 return;
 
-            List<MenuEntry> menuEntries = new List<MenuEntry>();
+            List<MenuEntry> menuEntries;
 
             if(meItem != null)
                 menuEntries = meItem.ParentMenuScreen.MenuEntries;
@@ -1593,8 +1593,8 @@ namespace DrunkLib.Core
             {
                 //forcibly performs transition
                 string nextStateName = "PurchaseGameWindow";
-                string bkREs = string.Empty;
-                DrunkGame.Instance.DrunkGameStateManager.SwitchState(ref nextStateName, ref bkREs);
+                string stateParams = string.Empty;
+                DrunkGame.Instance.DrunkGameStateManager.SwitchState(ref nextStateName, ref stateParams);
                 
                 return;
             }

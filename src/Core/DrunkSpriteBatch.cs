@@ -159,7 +159,7 @@ namespace DrunkLib.Core
         {
             // Truncating to short first keeps the rectangle path consistent with AdjustPosition,
             // which also works in Int16 range.
-            Rectangle destinationRectangle = new Rectangle((int)((short)position.X), (int)((short)position.Y),
+            Rectangle destinationRectangle = new Rectangle((short)position.X, (short)position.Y,
                                            texture.Width,
                                            texture.Height);
             base.Draw(texture, AdjustPosition(destinationRectangle), color);
@@ -170,7 +170,7 @@ namespace DrunkLib.Core
         }
         public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color)
         {
-            Rectangle destinationRectangle = new Rectangle((int)((short)position.X), (int)((short)position.Y),
+            Rectangle destinationRectangle = new Rectangle((short)position.X, (short)position.Y,
                                            sourceRectangle.HasValue ? sourceRectangle.Value.Width : texture.Width,
                                            sourceRectangle.HasValue ? sourceRectangle.Value.Height : texture.Height);
             base.Draw(texture, AdjustPosition(destinationRectangle), sourceRectangle, color);

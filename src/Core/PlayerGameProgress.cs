@@ -145,11 +145,11 @@ namespace DrunkLib.Core
         public int getlevel(UInt64 exp)
         {
             int ret = 0;
-            UInt64 help = 0;
-            while (help <= exp)
+            UInt64 threshold = 0;
+            while (threshold <= exp)
             {
                 ret++;
-                help = (UInt64)(DrunkHelper.gauss_serie(ret) * level_const);
+                threshold = (UInt64)(DrunkHelper.gauss_serie(ret) * level_const);
             }
             return ret;
         }
@@ -207,13 +207,13 @@ namespace DrunkLib.Core
         {
             // Beating a stronger opponent gives no bonus. Each level of difference against a
             // weaker one adds another 1000 exp.
-            int help = level1 - level2;
-            if (help < 0)
+            int levelDifference = level1 - level2;
+            if (levelDifference < 0)
             {
-                help = 0;
+                levelDifference = 0;
             }
 
-            return winloose(name, level_const * (1 + help));
+            return winloose(name, level_const * (1 + levelDifference));
         }
         #endregion
         #region CharacterList
@@ -264,10 +264,10 @@ namespace DrunkLib.Core
         {
             // Flattens the dictionaries into parallel arrays ordered by the locked keys. The check
             // is computed from the dictionaries before writing.
-            int tmp = this.locked.Values.Count;
+            int count = this.locked.Values.Count;
             this.content.names = this.locked.Keys.ToArray();
 
-            for (int i = 0; i < tmp; i++)
+            for (int i = 0; i < count; i++)
             {
                 this.content.locked[i] = locked[this.content.names[i]];
                 this.content.exp[i] = exp[this.content.names[i]];
@@ -284,17 +284,16 @@ namespace DrunkLib.Core
         public PlayerGameProgress DeserializeXML(string path)
         {
             PlayerGameProgress ret = new PlayerGameProgress(pindex);
-            content_PlayerGameProgress tmp = new content_PlayerGameProgress();
-            tmp = (content_PlayerGameProgress)BaseSerializator.DeserializeXML(path, tmp.GetType());
-            int tmp2 = tmp.names.Length;
+            content_PlayerGameProgress loaded = (content_PlayerGameProgress)BaseSerializator.DeserializeXML(path, typeof(content_PlayerGameProgress));
+            int count = loaded.names.Length;
 
-            for (int i = 0; i < tmp2; i++)
+            for (int i = 0; i < count; i++)
             {
-                ret.exp.Add(tmp.names[i], tmp.exp[i]);
-                ret.locked.Add(tmp.names[i], tmp.locked[i]);
-                ret.level.Add(tmp.names[i], tmp.level[i]);
+                ret.exp.Add(loaded.names[i], loaded.exp[i]);
+                ret.locked.Add(loaded.names[i], loaded.locked[i]);
+                ret.level.Add(loaded.names[i], loaded.level[i]);
             }
-            ret.content = tmp;
+            ret.content = loaded;
             return ret;
         }
     }

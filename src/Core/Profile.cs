@@ -55,21 +55,20 @@ namespace DrunkLib.Core
         /// </summary>
         public void Exit()
         {
-            int value = Level - 1;
-            Level = value;
-            if (value == 0)
+            Level--;
+            if (Level == 0)
             {
                 Sessions ++;
-                long num2 = Stopwatch.GetTimestamp() - _enter;
-                TotalTicks += num2;
-                if (num2 > MaximumTicks)
+                long elapsed = Stopwatch.GetTimestamp() - _enter;
+                TotalTicks += elapsed;
+                if (elapsed > MaximumTicks)
                 {
-                    MaximumTicks = num2;
+                    MaximumTicks = elapsed;
                 }
                 int index = 0;
                 while (index < 4)
                 {
-                    if (Slot[index] > num2)
+                    if (Slot[index] > elapsed)
                     {
                         break;
                     }
@@ -123,14 +122,14 @@ namespace DrunkLib.Core
             double frequency = Stopwatch.Frequency;
             foreach (Profile profile in Profiles.Values)
             {
-                DrunkGame.Instance.LoggerClient.Log(string.Format("{0,-14}{1,8:#.000}ms {2,12} {3,10:#.000}ms", new object[] { profile.Name, (1000.0 * profile.TotalTicks) / frequency / Math.Max(profile.Sessions, 1), profile.Sessions, (1000.0 * profile.MaximumTicks) / frequency }));
-                DrunkGame.Instance.LoggerClient.Log(string.Format("{0,11}{1,11}{2,11}{3,11}{4,11}", new object[] { profile.Slots[0], profile.Slots[1], profile.Slots[2], profile.Slots[3], profile.Slots[4] }));
+                DrunkGame.Instance.LoggerClient.Log(string.Format("{0,-14}{1,8:#.000}ms {2,12} {3,10:#.000}ms", profile.Name, (1000.0 * profile.TotalTicks) / frequency / Math.Max(profile.Sessions, 1), profile.Sessions, (1000.0 * profile.MaximumTicks) / frequency));
+                DrunkGame.Instance.LoggerClient.Log(string.Format("{0,11}{1,11}{2,11}{3,11}{4,11}", profile.Slots[0], profile.Slots[1], profile.Slots[2], profile.Slots[3], profile.Slots[4]));
                 if (Reset)
                 {
                     profile.Reset();
                 }
             }
-            DrunkGame.Instance.LoggerClient.Log(string.Concat(new string[] { "--- Press F6 to dump and reset the profiler stats -------------------------------" }));
+            DrunkGame.Instance.LoggerClient.Log("--- Press F6 to dump and reset the profiler stats -------------------------------");
         }
 
         internal sealed partial class Measurer : IDisposable

@@ -73,7 +73,7 @@ namespace DrunkLib.Util
             if (n < 3) return 1;
             ulong[] matrix = { 1, 1, 0 };
 
-            Q((int)(n - 1), matrix);
+            Q(n - 1, matrix);
             return matrix[0];
         }
 
@@ -92,9 +92,7 @@ namespace DrunkLib.Util
         /// </summary>     
         public static int msgcount()
         {
-            int ret;
-            ret = AllMsgs == null ? 0 : AllMsgs.Count;
-            return ret;
+            return AllMsgs == null ? 0 : AllMsgs.Count;
         }
 
 
