@@ -26,7 +26,7 @@ namespace DrunkLib.Menu
         /// Flag for whether screens load and unload their content as they are added or removed; the
         /// constructor always sets it to true.
         /// </summary>
-        bool content;
+        bool manageScreenContent;
         bool pulsate;
         bool magnify;
 
@@ -49,7 +49,7 @@ namespace DrunkLib.Menu
         public DrunkMenu()
         {
             this.ControllingPlayerList = new List<PlayerIndex>();
-            this.content = true;
+            this.manageScreenContent = true;
             this.ScreenList = new List<MenuScreen>();
 
             this.AdditionalMenuElements = new Dictionary<string, Drunk2DGameObject>();
@@ -193,7 +193,7 @@ namespace DrunkLib.Menu
         {
             screen.SetManager(this.MenuManager);
             screen.IsExiting = false;
-            if (this.content)
+            if (this.manageScreenContent)
             {
                 ContentManager content = DrunkGame.Instance.Content;
                 screen.LoadContent(ref content);
@@ -206,7 +206,7 @@ namespace DrunkLib.Menu
         /// </summary>
         public void RemoveMenuScreen(MenuScreen screen)
         {
-            if (this.content)
+            if (this.manageScreenContent)
             {                
                 screen.UnloadContent();
             }
@@ -323,19 +323,19 @@ namespace DrunkLib.Menu
 
             // An element is hidden when the target is in its list. Otherwise it ends up visible
             // unless its list is empty, in which case it is left unchanged.
-            foreach (KeyValuePair<string, List<string>> pair1 in this.HideAdditionalElementsOnChangeScreens)
+            foreach (KeyValuePair<string, List<string>> pair in this.HideAdditionalElementsOnChangeScreens)
             {
-                foreach (string screenName in pair1.Value)
+                foreach (string screenName in pair.Value)
                 {
                     if (screenName == menuScreenName)
                     {
                         // Throws if the key has no matching additional element.
-                        this.AdditionalMenuElements[pair1.Key].IsDrawEnabled = false;
+                        this.AdditionalMenuElements[pair.Key].IsDrawEnabled = false;
                         break;
                     }
                     else
                     {
-                        this.AdditionalMenuElements[pair1.Key].IsDrawEnabled = true;
+                        this.AdditionalMenuElements[pair.Key].IsDrawEnabled = true;
                     }
                 }
             }

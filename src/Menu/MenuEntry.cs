@@ -643,7 +643,7 @@ namespace DrunkLib.Menu
 			}
 
 			// Draw text, centered on the middle of each line.
-			Vector2 origin = new Vector2(0, (float)(font.LineSpacing / 2));
+			Vector2 origin = new Vector2(0, font.LineSpacing / 2);
 			DrunkGame.Instance.SpriteBatch.DrawString(font, text, Position + ParentMenuScreen.TextOffset, Color, 0, origin, Scale, SpriteEffects.None, 0.09f);
 		}
     #endregion

@@ -23,11 +23,11 @@ namespace Menu
         /// Menu on this Screen
         /// </summary>
         public MenuManager MenuScreenManager;
-        private string sl;
+        private string menuAssetName;
         public MenuGameState( string menuAsset )
         {
-            this.sl = menuAsset;
-            MenuScreenManager = new MenuManager( sl );
+            this.menuAssetName = menuAsset;
+            MenuScreenManager = new MenuManager( menuAssetName );
 
             StateType = GameStateType.Menu;
             // we have a pre-switch event (play the exit animations)
@@ -43,8 +43,8 @@ namespace Menu
         public override void PreSwitchState()
         {
             // Play animations
-            Animation2D titleAnimation = MenuScreenManager.Menu.AdditionalMenuElements[( "Title" )] as Animation2D;
-            Animation2D fireworks = MenuScreenManager.Menu.AdditionalMenuElements[( "Fireworks" )] as Animation2D;
+            Animation2D titleAnimation = MenuScreenManager.Menu.AdditionalMenuElements["Title"] as Animation2D;
+            Animation2D fireworks = MenuScreenManager.Menu.AdditionalMenuElements["Fireworks"] as Animation2D;
             titleAnimation.Play();
             fireworks.Play();
 
@@ -130,11 +130,11 @@ namespace Menu
             base.LoadContent(ref content);
 
             // Only "Title" is checked; "Fireworks" is assumed to exist whenever "Title" does.
-            if (MenuScreenManager.Menu.AdditionalMenuElements.ContainsKey(( "Title" )))
+            if (MenuScreenManager.Menu.AdditionalMenuElements.ContainsKey("Title"))
             {
                 // Reset positions
-                Animation2D titleAnimation = MenuScreenManager.Menu.AdditionalMenuElements[( "Title" )] as Animation2D;
-                Animation2D fireworks = MenuScreenManager.Menu.AdditionalMenuElements[( "Fireworks" )] as Animation2D;
+                Animation2D titleAnimation = MenuScreenManager.Menu.AdditionalMenuElements["Title"] as Animation2D;
+                Animation2D fireworks = MenuScreenManager.Menu.AdditionalMenuElements["Fireworks"] as Animation2D;
                 titleAnimation.ResetPosition();
                 fireworks.ResetPosition();
             }
@@ -169,8 +169,8 @@ namespace Menu
             if (PreSwitchRequested)
             {
                 // we wait for animations to finish before switching away
-                Animation2D titleAnimation = MenuScreenManager.Menu.AdditionalMenuElements[( "Title" )] as Animation2D;
-                Animation2D fireworks = MenuScreenManager.Menu.AdditionalMenuElements[( "Fireworks" )] as Animation2D;
+                Animation2D titleAnimation = MenuScreenManager.Menu.AdditionalMenuElements["Title"] as Animation2D;
+                Animation2D fireworks = MenuScreenManager.Menu.AdditionalMenuElements["Fireworks"] as Animation2D;
                 bool titleIsUpdating = titleAnimation.IsUpdateEnabled;
                 bool fireworksAreUpdating = fireworks.IsUpdateEnabled;
                 if (!titleIsUpdating && !fireworksAreUpdating)
@@ -180,7 +180,7 @@ namespace Menu
                     PreSwitchRequested = false;
 
                     // FWOOOOOOSH
-                    DrunkGame.Instance.SoundManager.PlaySFX(( "Menu/Whoosh" ));
+                    DrunkGame.Instance.SoundManager.PlaySFX("Menu/Whoosh");
                 }
             }
             // The menu keeps updating while waiting so the animations advance.

@@ -467,15 +467,15 @@ namespace DrunkLib.Menu
             if (NextMenuEntry == null || PrevMenuEntry == null)
                 throw new ArgumentException("why NextMenuEntry or PrevMenuEntry are not defined");
 
-            bool exitLoop = false;
+            bool isControllingPlayer = false;
 
             // Only players in the parent menu's controlling list may drive this screen. Input from
             // any other pad is ignored.
             foreach (PlayerIndex ctrlPI in parentMenu.ControllingPlayerList)
             {
-                if (e.PlayerIndex == ctrlPI) { exitLoop = true; break; }
+                if (e.PlayerIndex == ctrlPI) { isControllingPlayer = true; break; }
             }
-            if (!exitLoop)
+            if (!isControllingPlayer)
                 return; //A foreign player wants to override the menu
 
             //The screen is not active, so it doesn't matter the button that has been clicked
@@ -499,7 +499,7 @@ namespace DrunkLib.Menu
                         continue;
                     int currentEntry;
                     if (this.allowMultipleSelections)
-                        currentEntry = (int)this.entrySelectedByPlayerIndex[e.PlayerIndex];
+                        currentEntry = this.entrySelectedByPlayerIndex[e.PlayerIndex];
                     else
                         currentEntry = this.SelectedEntry;
                     currentEntry++;
@@ -530,7 +530,7 @@ namespace DrunkLib.Menu
                         continue;
                     int currentEntry;
                     if (this.allowMultipleSelections)
-                        currentEntry = (int)this.entrySelectedByPlayerIndex[e.PlayerIndex];
+                        currentEntry = this.entrySelectedByPlayerIndex[e.PlayerIndex];
                     else
                         currentEntry = this.SelectedEntry;
                     currentEntry--;
@@ -559,7 +559,7 @@ namespace DrunkLib.Menu
                 {
                     int currentEntry;
                     if (this.allowMultipleSelections)
-                        currentEntry = (int)this.entrySelectedByPlayerIndex[e.PlayerIndex];
+                        currentEntry = this.entrySelectedByPlayerIndex[e.PlayerIndex];
                     else
                         currentEntry = this.SelectedEntry;
                     // This swaps the selection between two rows of character slots. For example,

@@ -25,8 +25,8 @@ namespace DrunkLib.Menu
         /// </summary>
         private Texture2D padUnselectedTexture;
 
-        private Texture2D padSelectableLeftTexture;
-        private Texture2D padSelectableRightTexture;
+        private Texture2D padSelectable1Texture;
+        private Texture2D padSelectable2Texture;
 
         private Texture2D padSelectable3Texture;
         private Texture2D padSelectable4Texture;
@@ -82,8 +82,8 @@ namespace DrunkLib.Menu
             this.NextScreenOnBothSelected = string.Empty;
 
             this.padUnselectedTexture = null;
-            this.padSelectableLeftTexture = null;
-            this.padSelectableRightTexture = null;
+            this.padSelectable1Texture = null;
+            this.padSelectable2Texture = null;
             this.padSelectable3Texture = null;
             this.padSelectable4Texture = null;
             this.padReadyTexture = null;
@@ -117,8 +117,8 @@ namespace DrunkLib.Menu
             this.NextScreenOnBothSelected = string.Empty;
 
             this.padUnselectedTexture = null;
-            this.padSelectableLeftTexture = null;
-            this.padSelectableRightTexture = null;
+            this.padSelectable1Texture = null;
+            this.padSelectable2Texture = null;
             this.padSelectable3Texture = null;
             this.padSelectable4Texture = null;
             this.padReadyTexture = null;
@@ -240,10 +240,10 @@ namespace DrunkLib.Menu
                 switch (i)
                 {
                     case 0:
-                        this.padSelectableLeftTexture = content.Load<Texture2D>(assetName);
+                        this.padSelectable1Texture = content.Load<Texture2D>(assetName);
                         break;
                     case 1:
-                        this.padSelectableRightTexture = content.Load<Texture2D>(assetName);
+                        this.padSelectable2Texture = content.Load<Texture2D>(assetName);
                         break;
                     case 2:
                         this.padSelectable3Texture = content.Load<Texture2D>(assetName);
@@ -287,7 +287,7 @@ namespace DrunkLib.Menu
             for (int i = 0; i < this.padsPositions.Count; i++)
             {
                 bool isConnected = (GamePad.GetState((PlayerIndex)i).IsConnected
-                    && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad) ? true : false;
+                    && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad);
 
                 // A side pad that disconnects leaves its side as if pushed back to the center: the
                 // side's count, its selectedPlayers entry and the side's confirmation go.
@@ -421,7 +421,7 @@ namespace DrunkLib.Menu
             for (int i = 0; i < 4; i++)
             {
                 bool isConnected = GamePad.GetState((PlayerIndex)i).IsConnected
-                    && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad ? true : false;
+                    && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad;
 
                 if (DrunkGame.Instance.InputHandler.isClicked(Buttons.LeftThumbstickLeft, (PlayerIndex)i))
                 {
@@ -510,14 +510,14 @@ namespace DrunkLib.Menu
             Viewport viewport = DrunkGame.Instance.GraphicsDevice.Viewport;
             // All slots are centered on the first pad texture's width, so the four selectable
             // textures are expected to share its size.
-            position = new Vector2((viewport.Width / 2) - (this.padSelectableLeftTexture.Width / 2), 0);
+            position = new Vector2((viewport.Width / 2) - (this.padSelectable1Texture.Width / 2), 0);
 
             for (ushort i = 0; i < 4; i++)
             {
-                position.X = DrunkGame.Instance.GraphicsDevice.Viewport.Width / 2 - this.padSelectableLeftTexture.Width / 2;
+                position.X = DrunkGame.Instance.GraphicsDevice.Viewport.Width / 2 - this.padSelectable1Texture.Width / 2;
                 // Y is increased before the first draw, so slot 0 sits one pad height plus
                 // PadsOffset below the top.
-                position.Y += this.padSelectableLeftTexture.Height + this.PadsOffset;
+                position.Y += this.padSelectable1Texture.Height + this.PadsOffset;
                 if (this.padsPositions[(PlayerIndex)i] == PadPosition.Left)
                     position.X -= 300;
                 if (this.padsPositions[(PlayerIndex)i] == PadPosition.Right)
@@ -527,10 +527,10 @@ namespace DrunkLib.Menu
                 switch (i)
                 {
                     case 0:
-                        texture = this.padSelectableLeftTexture;
+                        texture = this.padSelectable1Texture;
                         break;
                     case 1:
-                        texture = this.padSelectableRightTexture;
+                        texture = this.padSelectable2Texture;
                         break;
                     case 2:
                         texture = this.padSelectable3Texture;
@@ -542,7 +542,7 @@ namespace DrunkLib.Menu
                 // A side's ready texture is set after the disconnected check, so it is drawn even
                 // for a pad that has been unplugged.
                 if (!(GamePad.GetState((PlayerIndex)i).IsConnected
-                    && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad ? true : false))
+                    && GamePad.GetCapabilities((PlayerIndex)i).GamePadType == GamePadType.GamePad))
                     texture = this.padUnselectedTexture;
                 if (this.padsPositions[(PlayerIndex)i] == PadPosition.Left && this.demandSwitchToLeftSide)
                     texture = this.padReadyTexture;

@@ -17,8 +17,8 @@ namespace DrunkLib.Menu
         /// Only written through Value, which clamps it, apart from the constructor's zero.
         /// </summary>
         short _value;
-        Vector2 previousPosition;
-        Vector2 arrowPosition;
+        Vector2 leftArrowPosition;
+        Vector2 rightArrowPosition;
         Vector2 value_position;
         Texture2D arrowTexture;
         Color initialTextColor;
@@ -27,7 +27,7 @@ namespace DrunkLib.Menu
         /// Records that the screen was pulsating when editing began, so B turns pulsing back on
         /// only in that case.
         /// </summary>
-        bool needReaffection;
+        bool wasPulsating;
         float arrowPosX;
         string elementAssetName;
         short minValue;
@@ -50,10 +50,10 @@ namespace DrunkLib.Menu
             arrowTexture = null;
 
             this.isEditing = false;
-            this.needReaffection = false;
+            this.wasPulsating = false;
 
-            previousPosition = Vector2.Zero;
-            arrowPosition = Vector2.Zero;
+            leftArrowPosition = Vector2.Zero;
+            rightArrowPosition = Vector2.Zero;
             value_position = Vector2.Zero;
 
             this.EmitValueChangedEvent = true;
@@ -180,7 +180,7 @@ namespace DrunkLib.Menu
                 // Text is centered in the space of the widest value, MaxValue: if "100" is 30 wide
                 // and "7" is 10, the text shifts by (30 - 10) / 2 + 5 = 15.
                 if (arrowTexture != null)
-                    value_position = new Vector2(this.previousPosition.X + this.arrowTexture.Width + ((float)ParentMenuScreen.Font.MeasureString(this.MaxValue.ToString()).X - (float)ParentMenuScreen.Font.MeasureString(this.Value.ToString()).X) / 2.0f + 5.0f, this.previousPosition.Y - this.height / 2f);
+                    value_position = new Vector2(this.leftArrowPosition.X + this.arrowTexture.Width + (ParentMenuScreen.Font.MeasureString(this.MaxValue.ToString()).X - ParentMenuScreen.Font.MeasureString(this.Value.ToString()).X) / 2.0f + 5.0f, this.leftArrowPosition.Y - this.height / 2f);
                 // The event and sound fire on every assignment, even when clamping leaves the
                 // value unchanged, and also while ReadContent sets the initial value.
                 if (this.OnValueChanged != null && this.EmitValueChangedEvent)
@@ -243,7 +243,7 @@ namespace DrunkLib.Menu
                         
                     if (ParentMenuScreen.Pulsate)
                     {
-                        needReaffection = true;
+                        wasPulsating = true;
                         ParentMenuScreen.Pulsate = false;
                     }
                     initialTextColor = ParentMenuScreen.SelectedColor;
@@ -261,10 +261,10 @@ namespace DrunkLib.Menu
                     this.isEditing = false;
                     DrunkGame.Instance.SoundManager.PlaySFX("Menu/MenuBacktoStart");
                             
-                    if (needReaffection)
+                    if (wasPulsating)
                     {
                         ParentMenuScreen.Pulsate = true;
-                        needReaffection = false;
+                        wasPulsating = false;
                     }
                     ParentMenuScreen.SelectedColor = initialTextColor;
                     DrunkGame.Instance.InputHandler.OnButtonClicked += ParentMenuScreen.OnButtonClicked;
@@ -333,14 +333,14 @@ namespace DrunkLib.Menu
                 return;
 
             // The left arrow is vertically centered on the entry's Y position.
-            previousPosition = new Vector2(this.arrowPosX, this.Position.Y - (this.arrowTexture.Height / 2));
+            leftArrowPosition = new Vector2(this.arrowPosX, this.Position.Y - (this.arrowTexture.Height / 2));
             // The right arrow leaves room for the widest value plus a 10 pixel gap: arrow width +
             // MaxValue text width + 10.
-            arrowPosition = new Vector2(previousPosition.X + this.arrowTexture.Width + 
-                ((float)ParentMenuScreen.Font.MeasureString(this.MaxValue.ToString()).X)
-                + 10, previousPosition.Y);
-            value_position = new Vector2(this.previousPosition.X + this.arrowTexture.Width 
-                + ((float)ParentMenuScreen.Font.MeasureString(this.MaxValue.ToString()).X - (float)ParentMenuScreen.Font.MeasureString(this.Value.ToString()).X) / 2.0f + 5.0f, this.previousPosition.Y - this.height / 2f);
+            rightArrowPosition = new Vector2(leftArrowPosition.X + this.arrowTexture.Width + 
+                (ParentMenuScreen.Font.MeasureString(this.MaxValue.ToString()).X)
+                + 10, leftArrowPosition.Y);
+            value_position = new Vector2(this.leftArrowPosition.X + this.arrowTexture.Width 
+                + (ParentMenuScreen.Font.MeasureString(this.MaxValue.ToString()).X - ParentMenuScreen.Font.MeasureString(this.Value.ToString()).X) / 2.0f + 5.0f, this.leftArrowPosition.Y - this.height / 2f);
         }
 
         /// <summary>
@@ -369,9 +369,9 @@ namespace DrunkLib.Menu
             if (this.arrowTexture == null)
                 return;
 
-            DrunkGame.Instance.SpriteBatch.Draw(this.arrowTexture, previousPosition, null,
+            DrunkGame.Instance.SpriteBatch.Draw(this.arrowTexture, leftArrowPosition, null,
                 Color.White, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.100f);
-            DrunkGame.Instance.SpriteBatch.Draw(this.arrowTexture, arrowPosition, null,
+            DrunkGame.Instance.SpriteBatch.Draw(this.arrowTexture, rightArrowPosition, null,
                 Color.White, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.FlipHorizontally, 0.100f);
             Color color = this.IsSelected ? ParentMenuScreen.SelectedColor : ParentMenuScreen.UnselectedColor;
 
