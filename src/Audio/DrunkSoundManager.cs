@@ -17,15 +17,15 @@ namespace DrunkLib.Audio
 
     public class DrunkSoundManager : DrunkXMLSerializable<DrunkSoundManager>
     {
-        public DrunkSoundManager(string AudioEngine, string WaveBank, string SoundBank)
+        public DrunkSoundManager(string audioEngineFile, string waveBankFile, string soundBankFile)
         {
             // The data object must exist before the BgVolume and SfxVolume setters run, since they
             // write into it.
             AuxDataClass = new content_DrunkSoundManager();
 
-            engine = new AudioEngine(AudioEngine);
-            wavebank = new WaveBank(engine, WaveBank);
-            soundbank = new SoundBank(engine, SoundBank);
+            engine = new AudioEngine(audioEngineFile);
+            wavebank = new WaveBank(engine, waveBankFile);
+            soundbank = new SoundBank(engine, soundBankFile);
             SfxCue = null;
             playingCue = null;
 

@@ -17,19 +17,19 @@ namespace DrunkLib.ContentReaders
         /// <returns>A DrunkMenu instance</returns>
         protected override DrunkMenu Read(ContentReader input, DrunkMenu existingInstance)
         {
-            DrunkMenu DmenuMainMenu = new DrunkMenu();
+            DrunkMenu menu = new DrunkMenu();
             // Every read below must follow the order in which the fields were written; reordering
             // or dropping one shifts every later field.
-            DmenuMainMenu.ControllingPlayerList = input.ReadObject<List<PlayerIndex>>();
-            DmenuMainMenu.Pulsate = input.ReadBoolean();
-            DmenuMainMenu.Magnify = input.ReadBoolean();
+            menu.ControllingPlayerList = input.ReadObject<List<PlayerIndex>>();
+            menu.Pulsate = input.ReadBoolean();
+            menu.Magnify = input.ReadBoolean();
             //OK. Now a few details. The compiled XNB file doesn't know about the MenuScreen class,
             //so we need to fill the rest of the params manually.
-            DmenuMainMenu.ScreenList = input.ReadObject<List<MenuScreen>>();
+            menu.ScreenList = input.ReadObject<List<MenuScreen>>();
             // The keys are strings and each value is a list of element names.
-            DmenuMainMenu.HideAdditionalElementsOnChangeScreens = input.ReadObject<Dictionary<string, List<string>>>();
-            DmenuMainMenu.AdditionalMenuElements = input.ReadObject<Dictionary<string, Drunk2DGameObject>>();
-            return DmenuMainMenu;
+            menu.HideAdditionalElementsOnChangeScreens = input.ReadObject<Dictionary<string, List<string>>>();
+            menu.AdditionalMenuElements = input.ReadObject<Dictionary<string, Drunk2DGameObject>>();
+            return menu;
         }
 
 

@@ -15,12 +15,12 @@ namespace DrunkLib.Graphics2D
     public class Animation2D : Drunk2DGameObject
     {
         /// <summary>
-        /// mOriginPosition holds the base scale, not a position: Update resets Scale to it each
+        /// mBaseScale is the scale without pulsation: Update resets Scale to it each
         /// tick so pulsation does not accumulate.
         /// </summary>
-        private Vector2 mOriginPosition, mCenterOrigin, mTmpPosition;
-        private Rectangle mDestinationRect;
-        private bool mTmpSkipOutScreenCheck;
+        private Vector2 mBaseScale, mCenterOrigin, mStartPosition;
+        private Rectangle mFrameRect;
+        private bool mCenterOriginComputed;
         /// <summary>
         /// Raised only from Update, and only when the new CurrentFrame is listed in OnFrameValues.
         /// </summary>
@@ -85,7 +85,7 @@ namespace DrunkLib.Graphics2D
             PulsationIntensity = originalInstance.PulsationIntensity;
             // Copies Scale into the base scale so a copy pulses around the same size as the
             // original.
-            mOriginPosition = originalInstance.Scale;
+            mBaseScale = originalInstance.Scale;
         }
         /// <summary>
         /// Event that allows to execute different methods after a specific frame in the animation
@@ -180,7 +180,7 @@ namespace DrunkLib.Graphics2D
                 // The clamp stops at FramesCount, one past the last index, so the loop logic can
                 // see "finished". Decrementing from 0 wraps the ushort to 65535 and clamps back to
                 // FramesCount.
-                mCurrentFrame = Convert.ToUInt16(MathHelper.Clamp(Convert.ToSingle(value), 0f, FramesCount));
+                mCurrentFrame = Convert.ToUInt16(MathHelper.Clamp(value, 0f, FramesCount));
                 // At FramesCount the source rectangle is left unchanged, so the last real frame
                 // stays visible.
                 if (mCurrentFrame < FramesCount)
@@ -190,14 +190,14 @@ namespace DrunkLib.Graphics2D
 
                     //Model: row = integer(index / total_columns)
                     //Model: column = index % total_columns
-                    int col = Convert.ToInt32(mCurrentFrame % cols);
+                    int col = mCurrentFrame % cols;
                     // Frames are laid out row by row, for example 10 frames of 64 px on a 256 px
                     // wide sheet give 4 columns, so frame 6 is at column 2, row 1 (x 128, y 64).
-                    int row = Convert.ToInt32(mCurrentFrame / cols);
+                    int row = mCurrentFrame / cols;
 
                     //Displace sprite's axis to the specific frame based on index
-                    mDestinationRect.X = col * (int)FrameSize.X;
-                    mDestinationRect.Y = row * (int)FrameSize.Y;
+                    mFrameRect.X = col * (int)FrameSize.X;
+                    mFrameRect.Y = row * (int)FrameSize.Y;
                 }
             }
         }
@@ -257,7 +257,7 @@ namespace DrunkLib.Graphics2D
         public List<Script> ScriptList { get; set; }
 
         /// <summary>
-        /// Shared by both non-copying constructors. mOriginPosition starts at Vector2.One so the
+        /// Shared by both non-copying constructors. mBaseScale starts at Vector2.One so the
         /// first Update restores a unit scale.
         /// </summary>
         private void initialize()
@@ -294,12 +294,12 @@ namespace DrunkLib.Graphics2D
 
             mCenterOrigin = Vector2.Zero;
             StopOnPos = Vector2.Zero;
-            mTmpSkipOutScreenCheck = false;
-            mTmpPosition = Vector2.Zero;
+            mCenterOriginComputed = false;
+            mStartPosition = Vector2.Zero;
             FrameSize = Vector2.Zero;
             Pulsate = false;
             PulsationIntensity = 0.0f;
-            mOriginPosition = Vector2.One;
+            mBaseScale = Vector2.One;
         }
 
         /// <summary>
@@ -350,18 +350,18 @@ namespace DrunkLib.Graphics2D
             }
             else
             {
-                string online;
+                string logName;
                 if (String.IsNullOrEmpty(Asset))
                 {
                     asset = "Animations/" + Name.ToLower();
-                    online = Name;
+                    logName = Name;
                 }
                 else
                 {
                     asset = "Animations/" + Asset.ToLower();
-                    online = Asset;
+                    logName = Asset;
                 }
-                DrunkGame.Instance.LoggerClient.Log("Loading content for " + online + ".");
+                DrunkGame.Instance.LoggerClient.Log("Loading content for " + logName + ".");
             }
 
             FramesList = content.Load<Texture2D>(asset);
@@ -370,7 +370,7 @@ namespace DrunkLib.Graphics2D
             UpdateParams();
 
             // Created after loading so the first draw shows frame 0 at the frame size.
-            mDestinationRect = new Rectangle(0, 0, (int)FrameSize.X, (int)FrameSize.Y);
+            mFrameRect = new Rectangle(0, 0, (int)FrameSize.X, (int)FrameSize.Y);
             base.LoadContent(ref content);
         }
 
@@ -385,12 +385,12 @@ namespace DrunkLib.Graphics2D
                 // later parent changes are not followed until UpdateParams runs again.
                 Position = Parent2DObject.Position + RelativePosition;
                 // Remembered so ResetPosition can return here after Speed has moved the sprite.
-                mTmpPosition = Position;
+                mStartPosition = Position;
                 LayerDepth = Parent2DObject.LayerDepth;
                 Effects = Parent2DObject.Effects;
                 Scale = Parent2DObject.Scale;
                 // Update resets Scale to the pulsation base each tick, so the base follows too.
-                mOriginPosition = Scale;
+                mBaseScale = Scale;
                 Rotation = Parent2DObject.Rotation;
                 DefaultColor = Parent2DObject.DefaultColor;
                 // An attached animation is removed from the active state's object list, so it is
@@ -403,7 +403,7 @@ namespace DrunkLib.Graphics2D
             else
             {
                 Position = RelativePosition;
-                mTmpPosition = Position;
+                mStartPosition = Position;
             }
 
             // A zero position means "not placed", so screen alignment and Offset apply; any other
@@ -462,7 +462,7 @@ namespace DrunkLib.Graphics2D
         /// </summary>
         public void ResetPosition()
         {
-            Position = mTmpPosition;
+            Position = mStartPosition;
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace DrunkLib.Graphics2D
             ScriptList = input.ReadObject<List<Script>>();
             // Base fields are read first, so Scale here is the serialized scale that becomes the
             // pulsation base.
-            mOriginPosition = Scale;
+            mBaseScale = Scale;
         }
 
         /// <summary>
@@ -520,16 +520,16 @@ namespace DrunkLib.Graphics2D
         /// <param name="gameTime"></param>
         public override void Draw(ref GameTime gameTime)
         {
-            // The origin is computed once, on the first draw, and mTmpSkipOutScreenCheck only
+            // The origin is computed once, on the first draw, and mCenterOriginComputed only
             // marks that it is done.
-            if (CenterOrigin && !mTmpSkipOutScreenCheck)
+            if (CenterOrigin && !mCenterOriginComputed)
             {
                 // The centre of one frame: for example a 64 x 32 frame gives an origin of (32, 16).
                 mCenterOrigin.X = (int)FrameSize.X / 2;
                 mCenterOrigin.Y = (int)FrameSize.Y / 2;
-                mTmpSkipOutScreenCheck = true;
+                mCenterOriginComputed = true;
             }
-            DrunkGame.Instance.SpriteBatch.Draw(FramesList, Position, mDestinationRect, DefaultColor, Rotation, mCenterOrigin, Scale, Effects, LayerDepth);
+            DrunkGame.Instance.SpriteBatch.Draw(FramesList, Position, mFrameRect, DefaultColor, Rotation, mCenterOrigin, Scale, Effects, LayerDepth);
         }
 
         /// <summary>
@@ -625,7 +625,7 @@ namespace DrunkLib.Graphics2D
             }
 
             //Update scale reducing acumulated transformations on each update
-            Scale = mOriginPosition;
+            Scale = mBaseScale;
 
             if (Pulsate && PulsationIntensity > 0.0f)
             {

@@ -26,7 +26,7 @@ namespace DrunkLib.Graphics2D
 		private bool autoPlay;
 		private Buttons skipState;
 		private Buttons skipSlide;
-		private float totalDuration;
+		private float slideDuration;
 		private bool useSfxAsDuration;
 		private float transitionTime;
 		private bool loopSlideShow;
@@ -50,11 +50,11 @@ namespace DrunkLib.Graphics2D
 			ResetIsPlaying (false);
 			LoopSlideShow = false;
 			AutoPlay = false;
-			ResetTransitionFadeState (false);
+			ResetTransitionFadeInState (false);
 			ResetTransitionFadeOutState (false);
 			LoopCount = 1;
 			ResetLoopedCounter ();
-			ResetTransitionDuration ();
+			ResetTransitionAlpha ();
 			// Milliseconds between fade steps. Each step moves alpha by 5, so a full 0 to 255 fade
 			// takes 51 steps, about 1020 ms at 20.
 			TransitionDuration = 20f;
@@ -91,8 +91,8 @@ namespace DrunkLib.Graphics2D
 		}
 
 		public float SlideDuration {
-			get { return totalDuration; }
-			set { totalDuration = value; }
+			get { return slideDuration; }
+			set { slideDuration = value; }
 		}
 
 		[ContentSerializer (Optional = true)]
@@ -162,7 +162,7 @@ namespace DrunkLib.Graphics2D
 			get { return fadingIn; }
 		}
 
-		private void ResetTransitionFadeState (bool state)
+		private void ResetTransitionFadeInState (bool state)
 		{
 			fadingIn = state;
 		}
@@ -242,14 +242,14 @@ namespace DrunkLib.Graphics2D
 		private void FadeOut ()
 		{
 			ResetTransitionFadeOutState (true);
-			ResetTransitionFadeState (false);
+			ResetTransitionFadeInState (false);
 			transitionAlpha = 0f;
 		}
 
 		private void FadeIn ()
 		{
 			ResetTransitionFadeOutState (false);
-			ResetTransitionFadeState (true);
+			ResetTransitionFadeInState (true);
 			transitionAlpha = 255f;
 		}
 
@@ -301,7 +301,7 @@ namespace DrunkLib.Graphics2D
 			currentSlideTime = 0f;
 		}
 
-		private void ResetTransitionDuration ()
+		private void ResetTransitionAlpha ()
 		{
 			transitionAlpha = 0f;
 		}
@@ -318,12 +318,10 @@ namespace DrunkLib.Graphics2D
 			}
 
 			bool isSlideEnded = currentSlideTime >= SlideDuration;
-			bool fadingIn = IsFadingIn;
-			bool fadingOut = IsFadingOut;
 
 			// Advances only when not fading. With UseSfxDuration set, a slide that has a sound
 			// waits for that cue to finish; a slide without a sound goes on at its duration.
-			if ((isSlideEnded || fadingOut) && !fadingIn && !fadingOut) {
+			if ((isSlideEnded || IsFadingOut) && !IsFadingIn && !IsFadingOut) {
 				Cue c = DrunkGame.Instance.SoundManager.SfxCue;
 				if (c == null) {
 					SkipCurrentSlide ();
@@ -366,7 +364,7 @@ namespace DrunkLib.Graphics2D
 				}
 				// The slide's sound starts only once the fade in has fully cleared.
 				if (transitionAlpha <= 0f && IsFadingIn) {
-					ResetTransitionFadeState (false);
+					ResetTransitionFadeInState (false);
 					if (SoundEffectsList.ContainsKey (currentSlide))
 						DrunkGame.Instance.SoundManager.PlaySFX (SoundEffectsList [currentSlide]);
 				}

@@ -307,7 +307,7 @@ namespace DrunkLib.Input
             if (rumblingPads.Count <= 0)
                 return;
 
-            List<PlayerIndex> tmpPads = new List<PlayerIndex>();
+            List<PlayerIndex> expiredPads = new List<PlayerIndex>();
             foreach (KeyValuePair<PlayerIndex, RumblingPad> rumblingPad in rumblingPads)
             {
                 rumblingPad.Value.ElapsedVibrationTime += (int)gameTime.ElapsedGameTime.TotalMilliseconds;
@@ -315,13 +315,13 @@ namespace DrunkLib.Input
                 if (rumblingPad.Value.ElapsedVibrationTime > rumblingPad.Value.VibrationTime)
                 {
                     GamePad.SetVibration(rumblingPad.Key, 0, 0);
-                    tmpPads.Add(rumblingPad.Key);
+                    expiredPads.Add(rumblingPad.Key);
                 }
             }
 
-            foreach (PlayerIndex tmpPad in tmpPads)
+            foreach (PlayerIndex expiredPad in expiredPads)
             {
-                rumblingPads.Remove(tmpPad);
+                rumblingPads.Remove(expiredPad);
             }
         }
 
@@ -341,8 +341,7 @@ namespace DrunkLib.Input
 
             // A click here means up last frame and down this frame, which is the moment of
             // pressing. This differs from OnButtonClicked, which fires on release.
-            KeyboardState state = lastKeyboardState;
-            return (state.IsKeyUp(k) && KeyboardState.IsKeyDown(k));
+            return (lastKeyboardState.IsKeyUp(k) && KeyboardState.IsKeyDown(k));
         }
 
         /// <summary>
@@ -363,23 +362,19 @@ namespace DrunkLib.Input
 
             if (index == PlayerIndex.One)
             {
-                GamePadState state = lastGamePadStateOne;
-                return (state.IsButtonUp(b) && GamePadStateOne.IsButtonDown(b));
+                return (lastGamePadStateOne.IsButtonUp(b) && GamePadStateOne.IsButtonDown(b));
             }
             if (index == PlayerIndex.Two)
             {
-                GamePadState state = lastGamePadStateTwo;
-                return (state.IsButtonUp(b) && GamePadStateTwo.IsButtonDown(b));
+                return (lastGamePadStateTwo.IsButtonUp(b) && GamePadStateTwo.IsButtonDown(b));
             }
             if (index == PlayerIndex.Three)
             {
-                GamePadState state = lastGamePadStateThree;
-                return (state.IsButtonUp(b) && GamePadStateThree.IsButtonDown(b));
+                return (lastGamePadStateThree.IsButtonUp(b) && GamePadStateThree.IsButtonDown(b));
             }
             if (index == PlayerIndex.Four)
             {
-                GamePadState state = lastGamePadStateFour;
-                return (state.IsButtonUp(b) && GamePadStateFour.IsButtonDown(b));
+                return (lastGamePadStateFour.IsButtonUp(b) && GamePadStateFour.IsButtonDown(b));
             }
 
             // Reached only for index values outside One to Four.
@@ -417,18 +412,15 @@ namespace DrunkLib.Input
 
             if (index == PlayerIndex.One)
             {
-                GamePadState state = GamePadStateOne;
-                return (state.IsButtonDown(b));
+                return (GamePadStateOne.IsButtonDown(b));
             }
             if (index == PlayerIndex.Two)
             {
-                GamePadState state = GamePadStateTwo;
-                return (state.IsButtonDown(b));
+                return (GamePadStateTwo.IsButtonDown(b));
             }
             if (index == PlayerIndex.Three)
             {
-                GamePadState state = GamePadStateThree;
-                return (state.IsButtonDown(b));
+                return (GamePadStateThree.IsButtonDown(b));
             }
             if (index == PlayerIndex.Four)
             {
@@ -469,18 +461,15 @@ namespace DrunkLib.Input
 
             if (index == PlayerIndex.One)
             {
-                GamePadState state = GamePadStateOne;
-                return (state.IsButtonUp(b));
+                return (GamePadStateOne.IsButtonUp(b));
             }
             if (index == PlayerIndex.Two)
             {
-                GamePadState state = GamePadStateTwo;
-                return (state.IsButtonUp(b));
+                return (GamePadStateTwo.IsButtonUp(b));
             }
             if (index == PlayerIndex.Three)
             {
-                GamePadState state = GamePadStateThree;
-                return (state.IsButtonUp(b));
+                return (GamePadStateThree.IsButtonUp(b));
             }
             if (index == PlayerIndex.Four)
             {
